@@ -23,19 +23,19 @@ public sealed class DataBuilder : global::ProtoBuf.Meta.TypeModel {
         // Zero is not written. On reading, an absent field leaves the member unchanged, so reading
         // into an existing Cross can never reset x to 0.
         if (val != default(int)) {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, dest);
             // A negative int32 is written as a 10-byte varint, while small positive values fit in
             // one byte. For example, -1 takes 10 bytes and 5 takes 1.
             global::ProtoBuf.ProtoWriter.WriteInt32(val, dest);
         }
         int val0 = obj.y;
         if (val0 != default(int)) {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteInt32(val0, dest);
         }
         int val1 = obj.t;
         if (val1 != default(int)) {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(3, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(3, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteInt32(val1, dest);
         }
     }
@@ -81,12 +81,12 @@ public sealed class DataBuilder : global::ProtoBuf.Meta.TypeModel {
         // order of these statements.
         int val1 = obj.t;
         if (val1 != default(int)) {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteInt32(val1, dest);
         }
         int val = obj.c;
         if (val != default(int)) {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteInt32(val, dest);
         }
     }
@@ -152,12 +152,12 @@ public sealed class DataBuilder : global::ProtoBuf.Meta.TypeModel {
             global::ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof(Data.Level), obj.GetType());
         int val = obj.width;
         if (val != default(int)) {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteInt32(val, dest);
         }
         int val0 = obj.height;
         if (val0 != default(int)) {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteInt32(val0, dest);
         }
         Data.Path[] val1 = obj.paths;
@@ -215,19 +215,19 @@ public sealed class DataBuilder : global::ProtoBuf.Meta.TypeModel {
         }
         int val10 = obj.num;
         if (val10 != default(int)) {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(10, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(10, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteInt32(val10, dest);
         }
         bool val11 = obj.isRotate;
         // Only true is written. A missing field means false, or means the member is left unchanged
         // when reading into an existing object.
         if (val11) {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(11, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(11, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteBoolean(val11, dest);
         }
         bool val12 = obj.isTimer;
         if (val12) {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(12, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(12, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteBoolean(val12, dest);
         }
         // Unlike paths, these cell sets are single Path messages holding many points. A null set
@@ -526,18 +526,18 @@ public sealed class DataBuilder : global::ProtoBuf.Meta.TypeModel {
         }
         int val3 = obj.colorIndex;
         if (val3 != default(int)) {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(6, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(6, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteInt32(val3, dest);
         }
         // isCommingSoon, isNew, isShowBoardSize and isDisplay are written only when true.
         bool val4 = obj.isCommingSoon;
         if (val4) {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(7, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(7, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteBoolean(val4, dest);
         }
         bool val5 = obj.isNew;
         if (val5) {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(8, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(8, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteBoolean(val5, dest);
         }
         string val6 = obj.packageGroupName;
@@ -547,7 +547,7 @@ public sealed class DataBuilder : global::ProtoBuf.Meta.TypeModel {
         }
         int val7 = obj.needForUnlockStarCount;
         if (val7 != default(int)) {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(10, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(10, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteInt32(val7, dest);
         }
         string val8 = obj.lockedDescription;
@@ -557,12 +557,12 @@ public sealed class DataBuilder : global::ProtoBuf.Meta.TypeModel {
         }
         bool val9 = obj.isShowBoardSize;
         if (val9) {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(12, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(12, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteBoolean(val9, dest);
         }
         bool val10 = obj.isDisplay;
         if (val10) {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(13, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(13, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteBoolean(val10, dest);
         }
         string val11 = obj.achieveKey;
@@ -972,7 +972,7 @@ public sealed class DataBuilder : global::ProtoBuf.Meta.TypeModel {
             global::ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof(Data.Stage), obj.GetType());
         int val1 = obj.num;
         if (val1 != default(int)) {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteInt32(val1, dest);
         }
         Data.Level[] val = obj.levels;

@@ -1,5 +1,5 @@
 using PriveLio;
-using DataBuilder;
+using Data;
 using UnityEngine;
 
 /// <summary>

@@ -4,7 +4,7 @@ using UnityEngine;
 using System.Collections;
 using PriveLio;
 using Data;
-using DataBuilder;
+using Data;
 using Holoville.HOTween;
 
 /// <summary>

@@ -2,7 +2,7 @@ using PriveLio.Diagnostics;
 using UnityEngine;
 
 using Data;
-using DataBuilder;
+using Data;
 using PriveLio;
 using PriveLio.Store;
 

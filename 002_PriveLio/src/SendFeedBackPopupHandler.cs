@@ -1,6 +1,6 @@
 using UnityEngine;
 using PriveLio;
-using DataBuilder;
+using Data;
 
 /// <summary>
 /// Asks the player to send feedback; every button closes it, and only OK sends feedback first.

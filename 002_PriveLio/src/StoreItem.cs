@@ -3,7 +3,7 @@ using System;
 
 using PriveLio;
 using Data;
-using DataBuilder;
+using Data;
 using PriveLio.Diagnostics;
 
 /// <summary>

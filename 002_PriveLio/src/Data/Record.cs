@@ -1,0 +1,32 @@
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using UnityEngine;
+
+namespace Data
+{
+	/// <summary>
+	/// A player's progress on one data object. The level file does not hold it: it is kept in
+	/// PlayerPrefs under the owner's key, and read back from there when the owner first asks.
+	/// </summary>
+	public abstract class RecordBase {
+		static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+
+		[JsonIgnore]
+		public string key;
+
+		public void SaveContext() {
+			if (string.IsNullOrEmpty(key)) return;
+			PlayerPrefs.SetString(key, JsonSerializer.Serialize(this, GetType(), options));
+			PlayerPrefs.Save();
+		}
+
+		public static T Load<T>(string key) where T : RecordBase, new() {
+			T record = null;
+			if (!string.IsNullOrEmpty(key) && PlayerPrefs.HasKey(key))
+				record = JsonSerializer.Deserialize<T>(PlayerPrefs.GetString(key), options);
+			record = record ?? new T();
+			record.key = key;
+			return record;
+		}
+	}
+}
