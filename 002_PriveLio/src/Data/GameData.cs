@@ -1,8 +1,6 @@
 namespace Data
 {
-	public class GameData {
-		public string key;
-
+	public class GameData : Recorded<GameData.Record> {
 		public class Record : RecordBase {
 			public int hintCount;
 			public int lineCount;
@@ -20,10 +18,5 @@ namespace Data
 			public bool isFirstPlay = true;
 			public bool isFirstDailyPuzzlePlay = true;
 		}
-
-		Record _record;
-		public Record record { get { return _record ?? (_record = RecordBase.Load<Record>(key)); } }
-
-		public void SaveContext() { record.SaveContext(); }
 	}
 }

@@ -1,6 +1,6 @@
 namespace Data
 {
-	public class Level {
+	public class Level : Recorded<Level.Record> {
 		public int width;
 		public int height;
 		public Path[] paths;
@@ -19,7 +19,6 @@ namespace Data
 		public Path transferCells;
 		public Path riverCells;
 		public Path cloudCells;
-		public string key;
 
 		public class Record : RecordBase {
 			public bool locked = true;
@@ -29,11 +28,6 @@ namespace Data
 			public float bestClearTime;
 			public bool gotHint;
 		}
-
-		Record _record;
-		public Record record { get { return _record ?? (_record = RecordBase.Load<Record>(key)); } }
-
-		public void SaveContext() { record.SaveContext(); }
 
 		/// <summary>A level with hidden cells, which give the board a shape of its own.</summary>
 		public bool IsShapeLevel() {

@@ -1,6 +1,6 @@
 namespace Data
 {
-	public class Package {
+	public class Package : Recorded<Package.Record> {
 		public string name;
 		public string display;
 		public string description;
@@ -17,7 +17,6 @@ namespace Data
 		public string iap;
 		public string reward;
 		public Level[] levels;
-		public string key;
 
 		public class Record : RecordBase {
 			public bool locked = true;
@@ -29,11 +28,6 @@ namespace Data
 			public bool showNewBadge;
 			public int currentPage;
 		}
-
-		Record _record;
-		public Record record { get { return _record ?? (_record = RecordBase.Load<Record>(key)); } }
-
-		public void SaveContext() { record.SaveContext(); }
 
 		public int GetLevelCount() { return levels == null ? 0 : levels.Length; }
 

@@ -30,3 +30,16 @@ namespace Data
 		}
 	}
 }
+
+namespace Data
+{
+	/// <summary>A data object whose record is kept under its key.</summary>
+	public abstract class Recorded<R> where R : RecordBase, new() {
+		public string key;
+
+		R _record;
+		public R record { get { return _record ?? (_record = RecordBase.Load<R>(key)); } }
+
+		public void SaveContext() { record.SaveContext(); }
+	}
+}
