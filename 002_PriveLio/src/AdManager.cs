@@ -13,6 +13,7 @@ public static class AdManagerMode {
 public enum BAND_POPUP_TYPE
 {
 	SUCCESS = 0,
+	CLEAR = SUCCESS,
 	FAIL,
 	NOTFILL,
 	ROTATION,
@@ -165,6 +166,8 @@ public enum LocaleType
 
 public enum MODE {
 	PLAY,
+	GAME = PLAY,
+	NORMAL = PLAY,
 	EDITOR,
 	TUTORIAL,
 	DAILYPUZZLE,
@@ -195,6 +198,7 @@ public enum RATE_POPUP_TYPE
 	RATE = 0,
 	PACKAGE_RATE,
 	PLAY_RATE,
+	ENJOYING_LINECONNECT,
 };
 
 public enum RATE_SELECTION_POPUP_CLOSE_TYPE
@@ -221,4 +225,6 @@ public enum SYNC_MESSAGE
 	FAIL = 0,
 	SUCCESS_CHANGED,
 	SUCCESS_NOTCHANGED,
+	NO_UPDATE,
+	CONFLICT_DEFAULT,
 };

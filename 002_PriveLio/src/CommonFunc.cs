@@ -176,7 +176,7 @@ public static class CommonFunc
         return 1;
     }
 
-    public static float GetBannerHeightInWorld(GameObject go, float _offsetMilli)
+    public static float GetBannerHeightInWorld(GameObject go, float _offsetMilli = 0.0f)
     {
         Camera cam = Scene.FindCameraForObject(go);
         // When no camera is found the result is 0, so callers lay out as if no banner were shown.

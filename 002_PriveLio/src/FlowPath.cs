@@ -51,7 +51,7 @@ public class FlowPath : ICloneable<FlowPath>
 		get { return Hexagons.Count > 1 && Hexagons[0].hasDot && Hexagons[Hexagons.Count - 1].hasDot; }
 	}
 
-	public void Create(Hexagon _start, Hexagon _end, int _transportIndex, int _transportColor, bool isTemp)
+	public void Create(Hexagon _start, Hexagon _end, int _transportIndex, int _transportColor, bool isTemp = false)
 	{
 		start = _start;
 		end = _end;

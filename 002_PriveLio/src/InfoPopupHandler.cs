@@ -3,14 +3,6 @@ using PriveLio;
 using PriveLio.Diagnostics;
 using UnityEngine;
 
-public enum INFO_POPUP_TYPE
-{
-	DAILY_PUZZLE,
-    FBSHARE_SUCCESS,
-    FBSHARE_FAIL,
-    NETWORK_ERROR,
-}
-
 /// <summary>
 /// Single popup that shows one of several fixed messages, picked by an INFO_POPUP_TYPE value.
 /// </summary>

@@ -1,6 +1,6 @@
 using UnityEngine;
 using PriveLio;
-using PriveLio.Context;
+using static PriveLio.Context;
 using PriveLio.Diagnostics;
 using Data;
 

@@ -8,13 +8,6 @@ using PriveLio.Store;
 
 using System;
 
-public enum RATE_POPUP_TYPE
-{
-	ENJOYING_LINECONNECT,
-	NOT_PLAY_RATE,
-	PLAY_RATE,
-}
-
 /// <summary>
 /// Asks for a rating or feedback, with the wording chosen by a RATE_POPUP_TYPE passed in.
 /// </summary>

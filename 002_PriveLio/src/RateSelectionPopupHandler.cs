@@ -1,13 +1,6 @@
 using UnityEngine;
 using PriveLio;
 
-public enum RATE_SELECTION_POPUP_CLOSE_TYPE
-{
-	YES,
-	NO,
-	CANCEL,
-}
-
 /// <summary>
 /// Yes/no question that leads on to either the rating popup or the feedback popup.
 /// </summary>

@@ -8,18 +8,8 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-namespace Holoville.HOTween.Core { }
-
-namespace Holoville.HOTween
+namespace Holoville.HOTween.Core
 {
-	public enum EaseType { Linear, EaseInQuad, EaseOutQuad, EaseInOutQuad, EaseInOutCubic, EaseOutQuart, EaseInExpo, EaseOutExpo, EaseOutBack, EaseOutBounce, EaseOutElastic }
-	public enum LoopType { Restart, Yoyo }
-	public enum PathType { Linear, Curved }
-
-	public delegate void TweenDelegate();
-
-	public interface IHOTweenComponent { }
-
 	/// <summary>What a tween and a sequence share: timing, loops, ids and callbacks.</summary>
 	public abstract class ABSTweenComponent : IHOTweenComponent
 	{
@@ -75,6 +65,19 @@ namespace Holoville.HOTween
 			public override bool keepWaiting { get { return !tween.isComplete && !tween.killed; } }
 		}
 	}
+}
+
+namespace Holoville.HOTween
+{
+	using Holoville.HOTween.Core;
+
+	public enum EaseType { Linear, EaseInQuad, EaseOutQuad, EaseInOutQuad, EaseInOutCubic, EaseOutQuart, EaseInExpo, EaseOutExpo, EaseOutBack, EaseOutBounce, EaseOutElastic }
+	public enum LoopType { Restart, Yoyo }
+	public enum PathType { Linear, Curved }
+
+	public delegate void TweenDelegate();
+
+	public interface IHOTweenComponent { }
 
 	public class Tweener : ABSTweenComponent
 	{

@@ -37,6 +37,16 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c)); }
 		public T GetComponentInChildren<T>() { return transform.SelfAndDescendants().Select(t => t.gameObject.GetComponent<T>()).FirstOrDefault(c => c != null); }
 
+		public T GetComponentInParent<T>() {
+			for (Transform t = transform; t != null; t = t.parent) {
+				T c = t.gameObject.GetComponent<T>();
+				if (c != null) return c;
+			}
+			return default(T);
+		}
+
+		public T[] GetComponentsInChildren<T>() { return transform.SelfAndDescendants().SelectMany(t => t.gameObject.components.OfType<T>()).ToArray(); }
+
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
 		public Component AddComponent(Type type) {

@@ -124,11 +124,24 @@ namespace UnityEngine
 		public Vector3[] vertices;
 		public Vector2[] uv;
 		public int[] triangles;
+		public Color[] colors;
+		public Bounds bounds { get; private set; }
+
+		public void RecalculateBounds() {
+			if (vertices == null || vertices.Length == 0) { bounds = new Bounds(); return; }
+			Bounds b = new Bounds(vertices[0], Vector3.zero);
+			foreach (Vector3 v in vertices) b.Encapsulate(v);
+			bounds = b;
+		}
+
+		/// <summary>Normals only light a mesh; nothing is lit here.</summary>
+		public void RecalculateNormals() { }
 	}
 
 	public class MeshFilter : Component
 	{
 		public Mesh mesh = new Mesh();
+		public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
 	}
 
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }

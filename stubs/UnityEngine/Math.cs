@@ -145,6 +145,8 @@ namespace UnityEngine
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
 
+		public void Encapsulate(Vector3 p) { Encapsulate(new Bounds(p, Vector3.zero)); }
+
 		public void Encapsulate(Bounds b) {
 			Vector3 lo = new Vector3(Math.Min(min.x, b.min.x), Math.Min(min.y, b.min.y), Math.Min(min.z, b.min.z));
 			Vector3 hi = new Vector3(Math.Max(max.x, b.max.x), Math.Max(max.y, b.max.y), Math.Max(max.z, b.max.z));
