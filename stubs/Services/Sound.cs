@@ -20,12 +20,12 @@ public static class BMSoundHelper
 
 	public static bool EnableBGM {
 		get { return PlayerPrefs.GetInt("BMSound.EnableBGM", 1) == 1; }
-		set { PlayerPrefs.SetInt("BMSound.EnableBGM", value ? 1 : 0); if (!value) bgm.Clear(); }
+		set { PlayerPrefs.SetInt("BMSound.EnableBGM", value ? 1 : 0); if (!value) bgm.Clear(); Debug.Log("Sound: BGM " + (value ? "on" : "off")); }
 	}
 
 	public static bool EnableSFX {
 		get { return PlayerPrefs.GetInt("BMSound.EnableSFX", 1) == 1; }
-		set { PlayerPrefs.SetInt("BMSound.EnableSFX", value ? 1 : 0); }
+		set { PlayerPrefs.SetInt("BMSound.EnableSFX", value ? 1 : 0); Debug.Log("Sound: SFX " + (value ? "on" : "off")); }
 	}
 
 	public static void Play(string name, bool loop = false, float volume = 1) {

@@ -37,6 +37,8 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c)); }
 		public T GetComponentInChildren<T>() { return transform.SelfAndDescendants().Select(t => t.gameObject.GetComponent<T>()).FirstOrDefault(c => c != null); }
 
+		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
+
 		public T GetComponentInParent<T>() {
 			for (Transform t = transform; t != null; t = t.parent) {
 				T c = t.gameObject.GetComponent<T>();
