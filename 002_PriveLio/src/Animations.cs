@@ -12,7 +12,8 @@ public class PopupAnimation : MonoBehaviour {
 public class FingerAnimation : MonoBehaviour {
 	List<Vector3> path = new List<Vector3>();
 
-	public void SetPath(List<Vector3> positions) { path = new List<Vector3>(positions); }
+	/// <summary>The positions to go through; none (null) when the step has no guided path.</summary>
+	public void SetPath(List<Vector3> positions) { path = positions ?? new List<Vector3>(); }
 
 	public void Show() {
 		HOTween.Kill(transform);

@@ -22,12 +22,12 @@ public class ShopItem
 
 public class UncleBillContext
 {
-	/// <summary>Hint packs "tier1".."tier3" are consumable; any other id is a one-time item of its own name.</summary>
+	/// <summary>Hint packs "tier1".."tier3" (5, 20, 60 hints) are consumable; any other id is a one-time item of its own name.</summary>
 	public ShopItem GetShopItemByID(string id) {
 		int tier = id.StartsWith("tier") ? int.Parse(id.Substring(4)) : 0;
 		return new ShopItem {
 			name = id, priceId = "price." + id, consumable = tier > 0, price = tier > 0 ? "$" + (tier * 2 - 1) + ".99" : "$1.99",
-			rewards = new[] { new ShopItem.Package { itemId = tier > 0 ? "Hint" : id, count = tier > 0 ? tier * 5 : 1 } },
+			rewards = new[] { new ShopItem.Package { itemId = tier > 0 ? "Hint" : id, count = tier > 0 ? new[] { 5, 20, 60 }[tier - 1] : 1 } },
 		};
 	}
 

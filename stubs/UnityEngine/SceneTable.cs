@@ -19,6 +19,10 @@ namespace UnityEngine
 		}
 
 		static readonly Dictionary<string, Entry> entries = new Dictionary<string, Entry>();
+		static readonly Dictionary<Type, string[]> leaveNull = new Dictionary<Type, string[]>();
+
+		/// <summary>Names fields of a component that the game sets at run time, which building leaves as they are.</summary>
+		public static void LeaveNull(Type component, params string[] fields) { leaveNull[component] = fields; }
 
 		/// <summary>Registers a name: the components of its root, and a setup run before the fields are filled.</summary>
 		public static void Add(string name, Action<GameObject> setup, params Type[] components) {
@@ -43,7 +47,7 @@ namespace UnityEngine
 			GameObject go = new GameObject(name, false);
 			foreach (Type t in entry.components) go.AddComponent(t);
 			if (entry.setup != null) entry.setup(go);
-			Fill(go, 0);
+			foreach (Transform t in go.transform.SelfAndDescendants().ToList()) Fill(t.gameObject, 0);
 			if (parent != null) go.transform.SetParent(parent, false);
 			go.SetActive(true);
 			return go;
@@ -55,6 +59,15 @@ namespace UnityEngine
 			child.transform.SetParent(parent.transform, false);
 			foreach (Type t in components) child.AddComponent(t);
 			return child;
+		}
+
+		/// <summary>Fills the named fields of a component with children carrying the given component (for a setup).</summary>
+		public static void AddChildren(Component owner, Type component, params string[] fields) {
+			foreach (string name in fields) {
+				FieldInfo f = owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				GameObject child = AddChild(owner.gameObject, name, component);
+				f.SetValue(owner, f.FieldType == typeof(GameObject) ? (object)child : child.GetComponent(f.FieldType));
+			}
 		}
 
 		static bool IsSerialized(FieldInfo f) {
@@ -69,7 +82,10 @@ namespace UnityEngine
 
 		static void Fill(GameObject go, int depth) {
 			foreach (Component c in go.components.OfType<MonoBehaviour>().ToList()) {
+				string[] keep;
+				leaveNull.TryGetValue(c.GetType(), out keep);
 				foreach (FieldInfo f in Fields(c.GetType())) {
+					if (keep != null && Array.IndexOf(keep, f.Name) >= 0) continue;
 					Type type = f.FieldType;
 					object value = f.GetValue(c);
 					if (type == typeof(string)) {
