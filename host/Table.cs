@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -11,6 +12,8 @@ static class Table {
 		SceneTable.Add("Play", null, typeof(Director));
 		SceneTable.Add("AttendPopup", go => go.GetComponent<AttendPopupHandler>().daily = new DayItem[7], typeof(AttendPopupHandler));
 		SceneTable.Add("PlayScene", PlayScene, typeof(PlaySceneHandler));
+		SceneTable.Add("PackageScene", PackageScene, typeof(PackageSceneHandler));
+		SceneTable.Add("LevelScene", LevelScene, typeof(LevelSceneHandler));
 		SceneTable.Add("StorePopup", StorePopup, typeof(StorePopupHandler));
 		SceneTable.Add("ClearPopup", go => {
 			ClearPopupHandler h = go.GetComponent<ClearPopupHandler>();
@@ -29,6 +32,7 @@ static class Table {
 
 		// Set at run time, not in the scene.
 		SceneTable.LeaveNull(typeof(Hexagon), "neighbours", "pair", "transfer");
+		SceneTable.Require(typeof(ImageToTexture), typeof(MeshFilter), typeof(Renderer));
 	}
 
 	/// <summary>The board turns in centerT; its cells go under boardRoot.</summary>
@@ -42,6 +46,48 @@ static class Table {
 		h.board.progress = SceneTable.AddChild(h.board.gameObject, "progress", typeof(Progress)).GetComponent<Progress>();
 		h.board.progress.stars = new tk2dSprite[3];
 		Buttons(h, "next", "undo");
+		Sends(h.next, go, "OnClickNext");
+	}
+
+	/// <summary>
+	/// The pages scroll sideways: the daily puzzle page, then one page a package group. The pager
+	/// is the scroll area's own.
+	/// </summary>
+	static void PackageScene(GameObject go) {
+		PackageSceneHandler h = go.GetComponent<PackageSceneHandler>();
+		GameObject area = SceneTable.AddChild(go, "scrollAreaXAxis", typeof(tk2dUIScrollableArea), typeof(tk2dUIItem), typeof(tk2dUIScrollPage));
+		h.scrollAreaXAxis = area.GetComponent<tk2dUIScrollableArea>();
+		h.pager = area.GetComponent<tk2dUIScrollPage>();
+		var names = (PackagePageMode.PACKAGE_PAGE_NAME[])Enum.GetValues(typeof(PackagePageMode.PACKAGE_PAGE_NAME));
+		h.pager.customPages = new GameObject[names.Length];
+		for (int i = 0; i < names.Length; i++) {
+			GameObject page = SceneTable.AddChild(area, names[i].ToString().ToLower(), typeof(PackagePageMode));
+			PackagePageMode mode = page.GetComponent<PackagePageMode>();
+			mode.name = names[i];
+			if (i == 0) {
+				mode.mode = PackagePageMode.PACKAGE_PAGE_MODE.DAILY_PUZZLE;
+				mode.dailyPuzzlePage = SceneTable.AddChild(page, "dailyPuzzlePage", typeof(DailyPuzzlePage)).GetComponent<DailyPuzzlePage>();
+				DailyPuzzlePage daily = mode.dailyPuzzlePage;
+				daily.rankingScrollArea = new tk2dUIScrollableArea[1];
+				daily.timeLeftLabels = new tk2dTextMesh[3];
+				daily.myScoreCards = new UserRankingCard[1];
+				daily.emptyRankingNotice = new GameObject[1];
+				daily.myScoreUI = new GameObject[1];
+				daily.buttonShowHide = new[] { SceneTable.AddChild(daily.gameObject, "buttonShowHide") };
+				SceneTable.AddChild(daily.buttonShowHide[0], "On");
+				SceneTable.AddChild(daily.buttonShowHide[0], "Off");
+			}
+			h.pager.customPages[i] = page;
+		}
+	}
+
+	/// <summary>One page of 30 level slots, with the board size label.</summary>
+	static void LevelScene(GameObject go) {
+		LevelSceneHandler h = go.GetComponent<LevelSceneHandler>();
+		h.scrollPage = SceneTable.AddChild(go, "scrollPage", typeof(tk2dUIScrollPage)).GetComponent<tk2dUIScrollPage>();
+		h.scrollPage.page = SceneTable.AddChild(h.scrollPage.gameObject, "page", typeof(LevelBoardSizeLabelHandler));
+		h.scrollPage.levels = new GameObject[30];
+		for (int i = 0; i < 30; i++) h.scrollPage.levels[i] = SceneTable.AddChild(h.scrollPage.page, "slot" + (i + 1), typeof(LevelHandler));
 	}
 
 	/// <summary>Four prices (three hint packs and the ad-free row); a store item for each hint pack, named by its id.</summary>
@@ -54,6 +100,13 @@ static class Table {
 			h.storeItems[i] = SceneTable.AddChild(go, "tier" + (i + 1), typeof(StoreItem), typeof(tk2dUIItem)).GetComponent<StoreItem>();
 			h.storeItems[i].iap = "tier" + (i + 1);
 		}
+	}
+
+	/// <summary>A button's tk2dUIItem: its click sends the method to the target.</summary>
+	static void Sends(GameObject button, GameObject target, string method) {
+		tk2dUIItem item = button.AddComponent<tk2dUIItem>();
+		item.sendMessageTarget = target;
+		item.SendMessageOnClickMethodName = method;
 	}
 
 	/// <summary>Buttons: a collider to touch and an "Icon" sprite.</summary>

@@ -21,6 +21,19 @@ namespace UnityEngine
 		static readonly Dictionary<string, Entry> entries = new Dictionary<string, Entry>();
 		static readonly Dictionary<Type, string[]> leaveNull = new Dictionary<Type, string[]>();
 
+		static readonly Dictionary<Type, Type[]> requires = new Dictionary<Type, Type[]>();
+
+		/// <summary>Components that go wherever the component goes (Unity's RequireComponent).</summary>
+		public static void Require(Type component, params Type[] with) { requires[component] = with; }
+
+		static Component Add(GameObject go, Type type) {
+			Component c = go.AddComponent(type);
+			Type[] with;
+			if (requires.TryGetValue(type, out with))
+				foreach (Type w in with) if (go.GetComponent(w) == null) go.AddComponent(w);
+			return c;
+		}
+
 		/// <summary>Names fields of a component that the game sets at run time, which building leaves as they are.</summary>
 		public static void LeaveNull(Type component, params string[] fields) { leaveNull[component] = fields; }
 
@@ -45,7 +58,7 @@ namespace UnityEngine
 				entry = new Entry { components = new[] { type } };
 			}
 			GameObject go = new GameObject(name, false);
-			foreach (Type t in entry.components) go.AddComponent(t);
+			foreach (Type t in entry.components) Add(go, t);
 			if (entry.setup != null) entry.setup(go);
 			foreach (Transform t in go.transform.SelfAndDescendants().ToList()) Fill(t.gameObject, 0);
 			if (parent != null) go.transform.SetParent(parent, false);
@@ -57,7 +70,7 @@ namespace UnityEngine
 		public static GameObject AddChild(GameObject parent, string name, params Type[] components) {
 			GameObject child = new GameObject(name);
 			child.transform.SetParent(parent.transform, false);
-			foreach (Type t in components) child.AddComponent(t);
+			foreach (Type t in components) Add(child, t);
 			return child;
 		}
 
@@ -111,7 +124,7 @@ namespace UnityEngine
 			if ((!isObject && !isComponent) || depth > 6) return null;
 			GameObject child = AddChild(parent, name);
 			if (type == typeof(GameObject)) return child;
-			Component made = type == typeof(Transform) ? child.transform : child.AddComponent(type);
+			Component made = type == typeof(Transform) ? child.transform : Add(child, type);
 			Fill(child, depth + 1);
 			return made;
 		}

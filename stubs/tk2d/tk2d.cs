@@ -63,11 +63,17 @@ public class tk2dUIItem : MonoBehaviour
 	public event Action OnRelease;
 	public event Action OnClick;
 
-	/// <summary>A press and release on the item: down, up, click, release, as a finger gives them.</summary>
+	/// <summary>Where a click sends its message, and the message's name (the item goes with it).</summary>
+	public GameObject sendMessageTarget;
+	public string SendMessageOnClickMethodName = "";
+
+	/// <summary>A press and release on the item: down, up, click and its message, release, as a finger gives them.</summary>
 	public void SimulateClick() {
 		if (OnDown != null) OnDown();
 		if (OnUp != null) OnUp();
 		if (OnClick != null) OnClick();
+		if (sendMessageTarget != null && SendMessageOnClickMethodName.Length > 0)
+			sendMessageTarget.SendMessage(SendMessageOnClickMethodName, this, SendMessageOptions.DontRequireReceiver);
 		if (OnRelease != null) OnRelease();
 	}
 }
