@@ -19,6 +19,7 @@ static class Table {
 			ClearPopupHandler h = go.GetComponent<ClearPopupHandler>();
 			h.stars = new tk2dSprite[3];
 			h.starParticles = new GameObject[3];
+			SceneTable.AddChildren(h, typeof(tk2dSprite), "crown");
 		}, typeof(ClearPopupHandler), typeof(PopupAnimation));
 
 		// Pool items.
@@ -26,7 +27,11 @@ static class Table {
 		SceneTable.Add("Transfer", null, typeof(Transfer));
 		SceneTable.Add("TutorialHexagon", go => go.AddComponent<CircleCollider2D>().radius = 1.5f, typeof(TutorialHexagon));
 		SceneTable.Add("Default", null);
-		SceneTable.Add("Package", null, typeof(PackageHandler));
+		SceneTable.Add("Package", go => {
+			PackageHandler h = go.GetComponent<PackageHandler>();
+			SceneTable.AddChildren(h, typeof(Transform), "allclear");
+			SceneTable.AddChild(SceneTable.AddChild(h.allclear, "Star"), "StarParticle", typeof(ParticleSystem));
+		}, typeof(PackageHandler));
 		SceneTable.Add("ScrollAreaYAxis", null, typeof(ScrollAreaYHandler));
 		SceneTable.Add("UserRankingCard", null, typeof(UserRankingCard));
 
@@ -73,6 +78,7 @@ static class Table {
 				daily.myScoreCards = new UserRankingCard[1];
 				daily.emptyRankingNotice = new GameObject[1];
 				daily.myScoreUI = new GameObject[1];
+				SceneTable.AddChildren(daily, typeof(tk2dTextMesh), "loadingMessage");
 				daily.buttonShowHide = new[] { SceneTable.AddChild(daily.gameObject, "buttonShowHide") };
 				SceneTable.AddChild(daily.buttonShowHide[0], "On");
 				SceneTable.AddChild(daily.buttonShowHide[0], "Off");

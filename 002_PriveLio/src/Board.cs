@@ -666,7 +666,7 @@ public class Board : BMRecycler
 					// On a cross cell, the path under CrossNum is used before Num.
 					if(hexagon.CrossNum >= 0)
 					{
-						CalculateMoveCount(hexagon);
+						CalculateMoveCount(GetFlowPath(hexagon.CrossNum).GetStartHexagon());
 						this.currentPath = GetFlowPath(hexagon.CrossNum); 
 						this.currentPath.Remove(hexagon); 
 					}

@@ -135,14 +135,15 @@ namespace Holoville.HOTween
 		internal override bool Targets(object t) { return items.Any(i => i.Item2 != null && i.Item2.Targets(t)); }
 
 		internal override void Goto(float t) {
+			float before = last;
+			last = t;
 			foreach (var i in items.OrderBy(i => i.Item1)) {
 				if (i.Item3 != null) {
-					if (t >= i.Item1 && last < i.Item1) i.Item3();
+					if (t >= i.Item1 && before < i.Item1) i.Item3();
 				} else if (t >= i.Item1 && !i.Item2.killed) {
 					i.Item2.Goto(Math.Min(t - i.Item1, i.Item2.duration));
 				}
 			}
-			last = t;
 		}
 	}
 
@@ -200,8 +201,14 @@ namespace Holoville.HOTween
 		}
 
 		static void Update(float dt) {
-			foreach (ABSTweenComponent t in tweens.ToList())
-				if (t.inSequence || !t.Advance(dt)) { if (t.inSequence || t.killed || t.isComplete) tweens.Remove(t); }
+			foreach (ABSTweenComponent t in tweens.ToList()) {
+				try {
+					if (t.inSequence || !t.Advance(dt)) tweens.Remove(t);
+				} catch (Exception e) {
+					Debug.LogError(e);
+					tweens.Remove(t);
+				}
+			}
 		}
 
 		public static Tweener To(object target, float duration, TweenParms p) { return Make(target, duration, p, false); }

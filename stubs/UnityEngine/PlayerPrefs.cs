@@ -47,7 +47,7 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { Values[key] = "i:" + value.ToString(CultureInfo.InvariantCulture); }
 
 		public static void Save() {
-			if (filePath != null) File.WriteAllText(filePath, JsonSerializer.Serialize(Values));
+			if (filePath != null) File.WriteAllText(filePath, JsonSerializer.Serialize(Values, new JsonSerializerOptions { WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
 		}
 	}
 }

@@ -6,12 +6,33 @@ using System.IO;
 public sealed class HostRun : IDisposable {
 	public readonly string Prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
 
+	/// <summary>The game-server setting for the run; none is offline.</summary>
+	public string Server;
+
+	public HostRun() { }
+
+	/// <summary>
+	/// A player who saw today's reward, with the first package open: its first levels unlocked
+	/// (those before `cleared` cleared with three stars) and some hints.
+	/// </summary>
+	public HostRun(int unlocked, int cleared = 0, int hints = 0) {
+		var prefs = new System.Collections.Generic.Dictionary<string, string> {
+			{ "REWARD_TIME", "s:" + DateTime.Today.ToString("yyyy/MM/dd") },
+			{ "Wallet.Hint", "i:" + hints },
+			{ "package_beginner1", "s:{\"locked\":false}" },
+		};
+		for (int i = 0; i < unlocked; i++)
+			prefs["level_beginner1_" + i] = "s:" + (i < cleared ? "{\"locked\":false,\"didClear\":true,\"bestStarCount\":3}" : "{\"locked\":false}");
+		File.WriteAllText(Prefs, System.Text.Json.JsonSerializer.Serialize(prefs));
+	}
+
 	public string Run(params string[] commands) {
 		string host = Path.Combine(AppContext.BaseDirectory, "Host.dll");
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + host + "\" --prefs \"" + Prefs + "\"") {
 			RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false,
 		};
 		start.Environment.Remove("GAME_SERVER");
+		if (Server != null) start.Environment["GAME_SERVER"] = Server;
 		using (Process p = Process.Start(start)) {
 			p.StandardInput.Write(string.Join("\n", commands) + "\n");
 			p.StandardInput.Close();
@@ -27,6 +48,25 @@ public sealed class HostRun : IDisposable {
 		if (i < 0) return "";
 		int end = output.IndexOf("\n> ", i + 1);
 		return end < 0 ? output.Substring(i) : output.Substring(i, end - i);
+	}
+
+	/// <summary>What the first show after the first such command printed.</summary>
+	public static string ShowAfter(string output, string command) {
+		int i = output.IndexOf("> " + command + "\n");
+		return i < 0 ? "" : After(output.Substring(i), "show");
+	}
+
+	/// <summary>A value the game kept in PlayerPrefs, as stored ("i:3", "s:text"), or null.</summary>
+	public string Pref(string key) {
+		var prefs = System.Text.Json.JsonSerializer.Deserialize<System.Collections.Generic.Dictionary<string, string>>(File.ReadAllText(Prefs));
+		string value;
+		return prefs.TryGetValue(key, out value) ? value : null;
+	}
+
+	/// <summary>The text from the echo of the last such command on.</summary>
+	public static string Last(string output, string command) {
+		int i = output.LastIndexOf("> " + command + "\n");
+		return i < 0 ? "" : output.Substring(i);
 	}
 
 	public void Dispose() { File.Delete(Prefs); }

@@ -7,7 +7,7 @@ public class MainSceneTests {
 		using (HostRun host = new HostRun()) {
 			string first = host.Run("show", "tap OnClosePopup", "show");
 			Assert.Contains("popups: AttendPopup", HostRun.After(first, "show"));
-			Assert.Contains("\"Wallet.Hint\":\"i:", File.ReadAllText(host.Prefs));
+			Assert.NotNull(host.Pref("Wallet.Hint"));
 			Assert.Contains("popups: -", first.Substring(first.IndexOf("> tap OnClosePopup")));
 			string second = host.Run("show");
 			Assert.Contains("scene: MainScene", second);
@@ -27,9 +27,8 @@ public class MainSceneTests {
 			Assert.Contains("Alarm daily", output.Substring(output.LastIndexOf("> tap OnClickSettingNotice")));
 			Assert.Contains("Feedback mail opened", HostRun.After(output, "tap OnClickFeedBack"));
 			Assert.Contains("popups: -", output.Substring(output.LastIndexOf("> show")));
-			string prefs = File.ReadAllText(host.Prefs);
-			Assert.Contains("\"BMSound.EnableBGM\":\"i:0\"", prefs);
-			Assert.Contains("\"BMSound.EnableSFX\":\"i:0\"", prefs);
+			Assert.Equal("i:0", host.Pref("BMSound.EnableBGM"));
+			Assert.Equal("i:0", host.Pref("BMSound.EnableSFX"));
 		}
 	}
 

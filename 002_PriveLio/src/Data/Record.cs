@@ -9,7 +9,7 @@ namespace Data
 	/// PlayerPrefs under the owner's key, and read back from there when the owner first asks.
 	/// </summary>
 	public abstract class RecordBase {
-		static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+		static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
 		[JsonIgnore]
 		public string key;
