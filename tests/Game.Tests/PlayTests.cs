@@ -57,7 +57,7 @@ public class PlayTests {
 				"drag 0,0 0,1 0,2", "drag 1,0 1,1 1,2", "wait 6", "tap OnClickNext", "wait 2",
 				"drag 0,0 0,1 0,2", "drag 1,0 1,1 1,2 0,2", "show"));
 			Assert.Contains("+2", Board(HostRun.After(output, "show")));
-			Assert.Contains("@2 x1", HostRun.Last(output, "show"));
+			Assert.Contains("@@ x1", HostRun.Last(output, "show"));
 			for (int level = 2; level <= 7; level++)
 				Assert.Contains("\"didClear\":true", host.Pref("level_beginner1_" + level));
 		}
@@ -94,8 +94,8 @@ public class PlayTests {
 		using (HostRun host = new HostRun(unlocked: 10)) {
 			string output = host.Run(To(8, "drag 0,0 0,1 0,2", "drag 1,0 1,1 0,2", "show", "wait 2", "show"));
 			Assert.Contains("wordsText: Fill up all the blanks", HostRun.After(output, "show"));
-			Assert.Contains("@2 !!", Board(HostRun.After(output, "show")));
-			Assert.Contains("@2 ..", HostRun.Last(output, "show"));
+			Assert.Contains("@@ !!", Board(HostRun.After(output, "show")));
+			Assert.Contains("@@ ..", HostRun.Last(output, "show"));
 			Assert.DoesNotContain("clear!!!!", output);
 		}
 	}
