@@ -93,7 +93,10 @@ static class Table {
 		h.scrollPage = SceneTable.AddChild(go, "scrollPage", typeof(tk2dUIScrollPage)).GetComponent<tk2dUIScrollPage>();
 		h.scrollPage.page = SceneTable.AddChild(h.scrollPage.gameObject, "page", typeof(LevelBoardSizeLabelHandler));
 		h.scrollPage.levels = new GameObject[30];
-		for (int i = 0; i < 30; i++) h.scrollPage.levels[i] = SceneTable.AddChild(h.scrollPage.page, "slot" + (i + 1), typeof(LevelHandler));
+		for (int i = 0; i < 30; i++) {
+			h.scrollPage.levels[i] = SceneTable.AddChild(h.scrollPage.page, "slot" + (i + 1), typeof(LevelHandler));
+			Sends(h.scrollPage.levels[i], h.scrollPage.levels[i], "OnClickLevel");
+		}
 	}
 
 	/// <summary>Four prices (three hint packs and the ad-free row); a store item for each hint pack, named by its id.</summary>

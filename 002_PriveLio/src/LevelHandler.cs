@@ -1,21 +1,30 @@
 using UnityEngine;
 
-/// <summary>One level slot on the level screen: its number, best stars and lock.</summary>
+/// <summary>One level slot on the level screen: its number and best stars, or a lock.</summary>
 public class LevelHandler : MonoBehaviour {
 	public tk2dTextMesh numberText;
-	public GameObject[] stars = new GameObject[3];
+	public tk2dTextMesh starText;
 	public GameObject lockIcon;
 
-	public Data.Level Level { get; private set; }
-	public int Number { get; private set; }
+	Data.Level level;
+	int number;
 
 	public void SetData(string packageGroupName, Data.Level level, int number) {
-		Level = level;
-		Number = number;
+		this.level = level;
+		this.number = number;
 		numberText.text = number.ToString();
 		numberText.Commit();
-		for (int i = 0; i < stars.Length; i++) stars[i].SetActive(!level.record.locked && i < level.record.bestStarCount);
+		starText.text = new string('*', level.record.bestStarCount);
+		starText.Commit();
+		numberText.gameObject.SetActive(!level.record.locked);
+		starText.gameObject.SetActive(!level.record.locked);
 		lockIcon.SetActive(level.record.locked);
+	}
+
+	/// <summary>A tap plays the level, unless it is locked.</summary>
+	void OnClickLevel() {
+		if (level.record.locked) return;
+		GetComponentInParent<LevelSceneHandler>().SendMessage("ClickLevel", number);
 	}
 }
 

@@ -1,14 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// A pager over pages: either the customPages laid out in the scene, or PageCount pages shown
-/// in one page object whose level slots are refilled for each page. On every change it asks the
-/// IScrollPage (and IScrollLevel) handler above it to update the page and its slots.
+/// A pager over pages: either the customPages laid out side by side, the shown one in view, or
+/// PageCount pages shown in one page object whose level slots are refilled for each page. On
+/// every change it asks the IScrollPage (and IScrollLevel) handler above it to update the page
+/// and its slots.
 /// </summary>
 public class tk2dUIScrollPage : MonoBehaviour {
 	public GameObject[] customPages;
 	public GameObject page;
 	public GameObject[] levels;
+	public float pageWidth = 10f;
 
 	int pageCount;
 
@@ -21,6 +23,8 @@ public class tk2dUIScrollPage : MonoBehaviour {
 
 	public void ChangePage(int index, bool animate, float time) {
 		PageIndex = Mathf.Clamp(index, 0, Mathf.Max(PageCount - 1, 0));
+		for (int i = 0; i < customPages.Length; i++)
+			customPages[i].transform.localPosition = new Vector3((i - PageIndex) * pageWidth, 0, 0);
 		GameObject shown = customPages.Length > 0 ? customPages[PageIndex] : page;
 		IScrollPage handler = GetComponentInParent<IScrollPage>();
 		if (handler == null) return;

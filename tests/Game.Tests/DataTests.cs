@@ -30,6 +30,7 @@ public class DataTests {
 		Assert.False(again.packageTables[0].levels[2].record.locked);
 		Assert.Equal(3, again.packageTables[0].levels[2].record.bestStarCount);
 		Assert.Equal(3, again.GetTotalStarCount());
-		Assert.True(again.packageTables[1].levels[0].record.locked);
+		Assert.True(again.packageTables[1].levels[1].record.locked);
+		Assert.False(again.packageTables[1].levels[0].record.locked);
 	}
 }

@@ -80,7 +80,8 @@ public class PlayTests {
 	[Fact]
 	public void TheLastLevelClearsThePackageAndUnlocksByStars() {
 		using (HostRun host = new HostRun(unlocked: 31, cleared: 30)) {
-			string output = host.Run("tap OnClickPlay", "tap OnClickClose", "tap Package OnClickPackage", "tap ClickLevel 31", "wait 3",
+			string output = host.Run("tap OnClickPlay", "tap OnClickClose", "wait 2", "tap OnClickRight", "tap Package=Beginner OnClickPackage",
+				"tap scrollPage GoToNextPage", "tap slot1 OnClickLevel", "wait 3",
 				"drag 0,0 0,1", "drag 1,0 1,1", "wait 8", "show", "tap OnClickNext", "wait 3", "show");
 			Assert.Contains("Beginner completed!", HostRun.After(output, "show"));
 			Assert.Contains("scene: PackageScene", HostRun.Last(output, "show"));

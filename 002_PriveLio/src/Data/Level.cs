@@ -29,6 +29,9 @@ namespace Data
 			public bool gotHint;
 		}
 
+		/// <summary>The first level of a package is open from the start; the others are unlocked by clearing the one before.</summary>
+		protected override Record NewRecord() { return new Record { key = key, locked = num != 0 }; }
+
 		/// <summary>A level with hidden cells, which give the board a shape of its own.</summary>
 		public bool IsShapeLevel() {
 			return deActiveCells != null && deActiveCells.points != null && deActiveCells.points.Length > 0;

@@ -20,11 +20,10 @@ namespace Data
 			PlayerPrefs.Save();
 		}
 
-		public static T Load<T>(string key) where T : RecordBase, new() {
-			T record = null;
-			if (!string.IsNullOrEmpty(key) && PlayerPrefs.HasKey(key))
-				record = JsonSerializer.Deserialize<T>(PlayerPrefs.GetString(key), options);
-			record = record ?? new T();
+		/// <summary>The record saved under the key, or null when none is.</summary>
+		public static T Load<T>(string key) where T : RecordBase {
+			if (string.IsNullOrEmpty(key) || !PlayerPrefs.HasKey(key)) return null;
+			T record = JsonSerializer.Deserialize<T>(PlayerPrefs.GetString(key), options);
 			record.key = key;
 			return record;
 		}
@@ -38,7 +37,10 @@ namespace Data
 		public string key;
 
 		R _record;
-		public R record { get { return _record ?? (_record = RecordBase.Load<R>(key)); } }
+		public R record { get { return _record ?? (_record = RecordBase.Load<R>(key) ?? NewRecord()); } }
+
+		/// <summary>The record of a player who has not played this yet.</summary>
+		protected virtual R NewRecord() { return new R { key = key }; }
 
 		public void SaveContext() { record.SaveContext(); }
 	}
