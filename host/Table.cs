@@ -12,9 +12,20 @@ static class Table {
 		SceneTable.Add("Play", null, typeof(Director));
 		SceneTable.Add("AttendPopup", go => go.GetComponent<AttendPopupHandler>().daily = new DayItem[7], typeof(AttendPopupHandler));
 		SceneTable.Add("PlayScene", PlayScene, typeof(PlaySceneHandler));
+		SceneTable.Add("DailyPuzzlePlayScene", DailyPuzzlePlayScene, typeof(DailyPuzzlePlaySceneHandler));
 		SceneTable.Add("PackageScene", PackageScene, typeof(PackageSceneHandler));
 		SceneTable.Add("LevelScene", LevelScene, typeof(LevelSceneHandler));
 		SceneTable.Add("StorePopup", StorePopup, typeof(StorePopupHandler));
+		SceneTable.Add("DailyPuzzleAwardPopup", go => {
+			DailyPuzzleAwardPopupHandler h = go.GetComponent<DailyPuzzleAwardPopupHandler>();
+			h.flags = new tk2dSprite[3];
+			h.names = new TextMesh[3];
+			h.records = new tk2dTextMesh[3];
+			h.defaultProfileIcon = new GameObject[3];
+			h.defaultFlagIcon = new GameObject[3];
+			h.imageToTextures = new ImageToTexture[3];
+		}, typeof(DailyPuzzleAwardPopupHandler));
+		SceneTable.Add("GetHintPopup", go => SceneTable.AddChildren(go.GetComponent<GetHintPopupHandler>(), typeof(tk2dSprite), "gift", "giftOpened"), typeof(GetHintPopupHandler));
 		SceneTable.Add("ClearPopup", go => {
 			ClearPopupHandler h = go.GetComponent<ClearPopupHandler>();
 			h.stars = new tk2dSprite[3];
@@ -73,13 +84,15 @@ static class Table {
 				mode.mode = PackagePageMode.PACKAGE_PAGE_MODE.DAILY_PUZZLE;
 				mode.dailyPuzzlePage = SceneTable.AddChild(page, "dailyPuzzlePage", typeof(DailyPuzzlePage)).GetComponent<DailyPuzzlePage>();
 				DailyPuzzlePage daily = mode.dailyPuzzlePage;
-				daily.rankingScrollArea = new tk2dUIScrollableArea[1];
+				daily.rankingScrollArea = new[] { SceneTable.AddChild(daily.gameObject, "rankingScrollArea", typeof(tk2dUIScrollableArea)).GetComponent<tk2dUIScrollableArea>() };
+				SceneTable.AddChild(daily.rankingScrollArea[0].gameObject, "Contents");
 				daily.timeLeftLabels = new tk2dTextMesh[3];
 				daily.myScoreCards = new UserRankingCard[1];
 				daily.emptyRankingNotice = new GameObject[1];
 				daily.myScoreUI = new GameObject[1];
 				SceneTable.AddChildren(daily, typeof(tk2dTextMesh), "loadingMessage");
 				daily.buttonShowHide = new[] { SceneTable.AddChild(daily.gameObject, "buttonShowHide") };
+				Sends(daily.buttonShowHide[0], daily.gameObject, "OnClickShowHideMyProfile");
 				SceneTable.AddChild(daily.buttonShowHide[0], "On");
 				SceneTable.AddChild(daily.buttonShowHide[0], "Off");
 			}
@@ -116,6 +129,16 @@ static class Table {
 		tk2dUIItem item = button.AddComponent<tk2dUIItem>();
 		item.sendMessageTarget = target;
 		item.SendMessageOnClickMethodName = method;
+	}
+
+	/// <summary>The daily board turns in centerT too; its cells go under boardRoot.</summary>
+	static void DailyPuzzlePlayScene(GameObject go) {
+		DailyPuzzlePlaySceneHandler h = go.GetComponent<DailyPuzzlePlaySceneHandler>();
+		h.centerT = SceneTable.AddChild(go, "centerT").transform;
+		h.boardRoot = SceneTable.AddChild(h.centerT.gameObject, "boardRoot").transform;
+		h.board = SceneTable.AddChild(go, "board", typeof(Board)).GetComponent<Board>();
+		h.board.boardRoot = h.boardRoot.gameObject;
+		Buttons(h, "undo");
 	}
 
 	/// <summary>Buttons: a collider to touch and an "Icon" sprite.</summary>

@@ -1175,12 +1175,12 @@ public class DailyPuzzlePlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBa
                 didSuccessLoadTimeData = false;
             }
 
-            if (callback != null)
-            {
-                callback();
-            }
-
             retry++;
+        }
+
+        if (callback != null)
+        {
+            callback();
         }
     }
 

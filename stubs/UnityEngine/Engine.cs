@@ -46,10 +46,21 @@ namespace UnityEngine
 			Input.EndFrame();
 		}
 
-		/// <summary>Runs frames for the given seconds of game time.</summary>
+		/// <summary>
+		/// Runs frames for the given seconds of game time, then until no request is on its way (10 s
+		/// at most). While a request is on its way, frames keep to the clock, as on a phone.
+		/// </summary>
 		public static void Run(float seconds) {
 			float end = Time.time + seconds;
-			while (Time.time < end - 1e-4f && !HasQuit) Step();
+			while (Time.time < end - 1e-4f && !HasQuit) {
+				if (WWW.Pending > 0) System.Threading.Thread.Sleep((int)(Time.step * 1000));
+				Step();
+			}
+			DateTime limit = DateTime.Now.AddSeconds(10);
+			while (WWW.Pending > 0 && DateTime.Now < limit && !HasQuit) {
+				System.Threading.Thread.Sleep(5);
+				Step();
+			}
 		}
 
 		/// <summary>Sends OnApplicationPause to every live behaviour, as the phone going to the background does.</summary>

@@ -33,5 +33,13 @@ namespace UnityEngine
 	[System.AttributeUsage(System.AttributeTargets.Field | System.AttributeTargets.Property)]
 	public class HideInInspector : System.Attribute { }
 
+	/// <summary>Components added with this one, as Unity adds them.</summary>
+	[System.AttributeUsage(System.AttributeTargets.Class, AllowMultiple = true)]
+	public class RequireComponent : System.Attribute
+	{
+		public System.Type type;
+		public RequireComponent(System.Type type) { this.type = type; }
+	}
+
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 }

@@ -3,6 +3,7 @@
 // without the setting the request fails at once and nothing leaves the machine.
 using System;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -22,8 +23,15 @@ namespace UnityEngine
 				return;
 			}
 			Uri uri = new Uri(url), to = new Uri(server.Contains("://") ? server : "http://" + server);
+			Interlocked.Increment(ref pending);
 			request = client.GetByteArrayAsync(new UriBuilder(uri) { Scheme = to.Scheme, Host = to.Host, Port = to.Port }.Uri);
+			request.ContinueWith(t => Interlocked.Decrement(ref pending));
 		}
+
+		static int pending;
+
+		/// <summary>Requests still on their way.</summary>
+		internal static int Pending { get { return pending; } }
 
 		public bool isDone { get { return request.IsCompleted; } }
 		public override bool keepWaiting { get { return !isDone; } }

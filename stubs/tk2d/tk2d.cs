@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dBaseSprite : MonoBehaviour
 {
 	static readonly List<string> spriteNames = new List<string> { "" };
@@ -32,6 +33,7 @@ public class tk2dSlicedSprite : tk2dBaseSprite
 	public Vector2 dimensions = new Vector2(50, 50);
 }
 
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dTextMesh : MonoBehaviour
 {
 	public string text = "";
