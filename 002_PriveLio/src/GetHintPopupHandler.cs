@@ -112,8 +112,9 @@ public class GetHintPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
     {
         Debug.Log("OnClickGet!!");
         BMSoundHelper.Play("button_click", false, 1f);
-        // The ad reward grants one hint here, independent of the count shown in hintCountText.
-        Wallet.Gain("Hint", 1, "INTAD_REWARD");
+        // The ad reward grants one hint here; a clear reward was granted by the popup's opener.
+        if (this.stat == GETHINT_STAT.AD_REWARD)
+            Wallet.Gain("Hint", 1, "INTAD_REWARD");
         DWATTHelper.logEvent("SurpriseGift", new object[] { "Get", string.Empty });
         Scene.ClosePopup("GetHintPopup", null);
     }

@@ -15,12 +15,14 @@ public sealed class HostRun : IDisposable {
 	/// A player who saw today's reward, with the first package open: its first levels unlocked
 	/// (those before `cleared` cleared with three stars) and some hints.
 	/// </summary>
-	public HostRun(int unlocked, int cleared = 0, int hints = 0) {
+	public HostRun(int unlocked, int cleared = 0, int hints = 0, string gameData = null) {
 		var prefs = new System.Collections.Generic.Dictionary<string, string> {
 			{ "REWARD_TIME", "s:" + DateTime.Today.ToString("yyyy/MM/dd") },
 			{ "Wallet.Hint", "i:" + hints },
 			{ "package_beginner1", "s:{\"locked\":false}" },
+			{ "PriveLio.Profile.ADID", "s:me" },
 		};
+		if (gameData != null) prefs["gamedata"] = "s:" + gameData;
 		for (int i = 0; i < unlocked; i++)
 			prefs["level_beginner1_" + i] = "s:" + (i < cleared ? "{\"locked\":false,\"didClear\":true,\"bestStarCount\":3}" : "{\"locked\":false}");
 		File.WriteAllText(Prefs, System.Text.Json.JsonSerializer.Serialize(prefs));
