@@ -5,7 +5,7 @@ using UnityEngine;
 /// The scene table: what the scene files and prefabs would hold that code cannot infer. A name
 /// not listed here, "X", is the class "XHandler" alone (the table's rule).
 /// </summary>
-static class Table {
+public static class Table {
 	public static void Register() {
 		SceneTable.Add("Empty", null, typeof(EmptyScene));
 		SceneTable.Add("Loading", null, typeof(LoadingHandler));
@@ -25,6 +25,7 @@ static class Table {
 			h.defaultFlagIcon = new GameObject[3];
 			h.imageToTextures = new ImageToTexture[3];
 		}, typeof(DailyPuzzleAwardPopupHandler));
+		SceneTable.Add("GoogleGameServicePopup", go => SignInButtons(go.GetComponent<GoogleGameServicePopupHandler>(), go), typeof(GoogleGameServicePopupHandler));
 		SceneTable.Add("GetHintPopup", go => SceneTable.AddChildren(go.GetComponent<GetHintPopupHandler>(), typeof(tk2dSprite), "gift", "giftOpened"), typeof(GetHintPopupHandler));
 		SceneTable.Add("ClearPopup", go => {
 			ClearPopupHandler h = go.GetComponent<ClearPopupHandler>();
@@ -139,6 +140,16 @@ static class Table {
 		h.board = SceneTable.AddChild(go, "board", typeof(Board)).GetComponent<Board>();
 		h.board.boardRoot = h.boardRoot.gameObject;
 		Buttons(h, "undo");
+	}
+
+	/// <summary>Sign in or out, with its "Text"; the leaderboard and achievements, each with a "Bg", take taps only while signed in.</summary>
+	static void SignInButtons(GoogleGameServicePopupHandler h, GameObject go) {
+		SceneTable.AddChildren(h, typeof(Collider), "signin", "leaderboard", "achievement");
+		SceneTable.AddChild(h.signin, "Text", typeof(tk2dTextMesh));
+		Sends(h.signin, go, "OnClickSignInOut");
+		foreach (GameObject b in new[] { h.leaderboard, h.achievement }) SceneTable.AddChild(b, "Bg", typeof(tk2dSprite));
+		Sends(h.leaderboard, go, "OnClickLeaderboard");
+		Sends(h.achievement, go, "OnClickAchievement");
 	}
 
 	/// <summary>Buttons: a collider to touch and an "Icon" sprite.</summary>

@@ -98,6 +98,7 @@ public class Scene : MonoBehaviour {
 
 	public static bool IsPopupOpen() { return popups.Count > 0; }
 	public static IList<Scene> OpenPopups { get { return popups.AsReadOnly(); } }
+	public static IList<Scene> OpenOverlays { get { return overlays.AsReadOnly(); } }
 	public static bool IsPopupOpen(string name) { return popups.Exists(p => p.name == name); }
 	public static Scene CurrentScene() { return current; }
 	public static Scene CurrentPopup() { return popups.Count > 0 ? popups[popups.Count - 1] : null; }

@@ -12,7 +12,11 @@ public class AdManager
 	public bool IsRunning { get; private set; }
 	public float SkippedUntil { get; private set; }
 
-	public void Run(int zone) { IsRunning = true; Debug.Log("Ads: running, zone " + zone); }
+	/// <summary>Runs the kinds of ads the mode's bits name: 1 banner, 16 interstitials, 256 reward videos.</summary>
+	public void Run(int mode) {
+		IsRunning = true;
+		Debug.Log("Ads: running" + ((mode & 1) != 0 ? " banner" : "") + ((mode & 16) != 0 ? " interstitials" : "") + ((mode & 256) != 0 ? " videos" : ""));
+	}
 	public void Stop() { IsRunning = false; Debug.Log("Ads: stopped"); }
 
 	/// <summary>Holds interstitials back for the given seconds.</summary>
