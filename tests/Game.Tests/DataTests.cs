@@ -2,6 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
+[Collection("InProcess")]
 public class DataTests {
 	static byte[] LevelFile() { return Resources.Load<TextAsset>(DataContainer.FileName).bytes; }
 
