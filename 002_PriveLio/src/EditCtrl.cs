@@ -2735,6 +2735,8 @@ public class EditCtrl : BMRecycler
 
                 var start = flow.GetStartHexagon();
                 var end = flow.GetEndHexagon();
+                // A path with one dot placed has no pair to route yet.
+                if (end == null) continue;
 
                 Vector2 s = start.GetLogicalPosition();
                 Vector2 e = end.GetLogicalPosition();

@@ -28,9 +28,14 @@ public sealed class HostRun : IDisposable {
 		File.WriteAllText(Prefs, System.Text.Json.JsonSerializer.Serialize(prefs));
 	}
 
-	public string Run(params string[] commands) {
+	public string Run(params string[] commands) { return Start("", commands); }
+
+	/// <summary>The level editor's example: the board's size, then its commands.</summary>
+	public string Editor(params string[] commands) { return Start("editor ", commands); }
+
+	string Start(string mode, string[] commands) {
 		string host = Path.Combine(AppContext.BaseDirectory, "Host.dll");
-		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + host + "\" --prefs \"" + Prefs + "\"") {
+		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + host + "\" " + mode + "--prefs \"" + Prefs + "\"") {
 			RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false,
 		};
 		start.Environment.Remove("GAME_SERVER");
