@@ -33,7 +33,6 @@ namespace Holoville.HOTween.Core
 			if (killed || isComplete) return false;
 			if (paused) return true;
 			elapsed += dt;
-			if (elapsed < 0) return true;
 			if (!started) { started = true; if (onStart != null) onStart(); }
 			if (loops >= 0 && elapsed >= duration * Math.Max(loops, 1)) { Complete(); return false; }
 			float d = Math.Max(duration, 1e-5f), run = (float)Math.Floor(elapsed / d);
@@ -156,7 +155,6 @@ namespace Holoville.HOTween
 		internal string id;
 		internal int intId = -1, loops = 1;
 		internal LoopType loopType;
-		internal float delay;
 		internal TweenDelegate onStart, onComplete;
 
 		public TweenParms Prop(string name, object value) {
@@ -169,7 +167,6 @@ namespace Holoville.HOTween
 		public TweenParms IntId(int value) { intId = value; return this; }
 		public TweenParms Loops(int value) { loops = value; return this; }
 		public TweenParms Loops(int value, LoopType type) { loops = value; loopType = type; return this; }
-		public TweenParms Delay(float value) { delay = value; return this; }
 		public TweenParms OnStart(TweenDelegate cb) { onStart = cb; return this; }
 		public TweenParms OnComplete(TweenDelegate cb) { onComplete = cb; return this; }
 	}
@@ -221,7 +218,6 @@ namespace Holoville.HOTween
 				target = target, time = duration, isFrom = isFrom, ease = p.ease, props = p.props.Select(x => x.Copy()).ToList(),
 				id = p.id, intId = p.intId, loops = p.loops, loopType = p.loopType, onStart = p.onStart, onComplete = p.onComplete,
 			};
-			t.elapsed = -p.delay;
 			Add(t);
 			if (isFrom) t.Goto(0);
 			return t;

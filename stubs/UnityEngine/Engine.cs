@@ -241,6 +241,5 @@ namespace UnityEngine
 		}
 
 		internal static void AddInvoke(MonoBehaviour b, string name, float delay) { invokes.Add(Tuple.Create(Time.time + delay, b, name)); }
-		internal static void CancelInvoke(MonoBehaviour b, string name) { invokes.RemoveAll(i => i.Item2 == b && (name == null || i.Item3 == name)); }
 	}
 }

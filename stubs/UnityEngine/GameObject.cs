@@ -71,14 +71,5 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-		public static GameObject Find(string path) {
-			string[] parts = path.TrimStart('/').Split(new[] { '/' }, 2);
-			GameObject root = Engine.objects.FirstOrDefault(g => !g.destroyed && g.transform.parent == null && g.activeSelf && g.name == parts[0]);
-			if (root == null || parts.Length == 1) return root;
-			Transform t = root.transform.Find(parts[1]);
-			return t == null ? null : t.gameObject;
-		}
 	}
 }

@@ -11,8 +11,7 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float time { get; private set; }
 		public static float realtimeSinceStartup { get { return time; } }
-		public static int frameCount { get; private set; }
-		internal static void Advance() { deltaTime = step; time += step; frameCount++; }
+		internal static void Advance() { deltaTime = step; time += step; }
 	}
 
 	public enum KeyCode { None = 0, Escape = 27, C = 99 }
@@ -89,9 +88,6 @@ namespace UnityEngine
 			});
 			return op;
 		}
-
-		/// <summary>Builds the named scene from the scene table beside what is loaded.</summary>
-		public static void LoadLevelAdditive(string name) { SceneTable.Build(name); }
 
 		public static void Quit() { Engine.Quit(); }
 	}
