@@ -34,4 +34,22 @@ public class DataTests {
 		Assert.True(again.packageTables[1].levels[1].record.locked);
 		Assert.False(again.packageTables[1].levels[0].record.locked);
 	}
+
+	[Fact]
+	public void StarsAndClearsAreCountedOverThePackages() {
+		PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid() + ".prefs");
+		Data.Root root = (Data.Root)new DataBuilder().Deserialize(new MemoryStream(LevelFile()), null, typeof(Data.Root));
+		Data.Package small = root.packageTables[1];
+		small.levels[0].record.bestStarCount = 3;
+		small.levels[0].record.didClear = true;
+		Assert.False(small.IsPerfectClear());
+		small.levels[1].record.bestStarCount = 3;
+		small.levels[1].record.didClear = true;
+		root.packageTables[0].levels[5].record.bestStarCount = 2;
+		Assert.True(small.IsPerfectClear());
+		Assert.Equal(8, root.GetTotalStarCount());
+		Assert.Equal(2, root.GetTotalLevelClearCount());
+		Assert.True(root.packageTables[0].levels[3].IsShapeLevel());
+		Assert.False(root.packageTables[0].levels[2].IsShapeLevel());
+	}
 }

@@ -148,4 +148,23 @@ public class InProcessTests : IDisposable {
 		Assert.Equal(4, picture.GetComponent<MeshFilter>().mesh.vertices.Length);
 		Assert.Equal(new Vector3(2.2f, 2.2f, 0), picture.GetComponent<MeshFilter>().mesh.bounds.size);
 	}
+
+	[Fact]
+	public void QueuedPopupsWaitAndResultsReachTheOpener() {
+		object result = null;
+		Scene.ShowPopup("InfoPopup", INFO_POPUP_TYPE.NETWORK_ERROR, r => result = r);
+		Scene.QueuePopup("PausedPopup");
+		Assert.Equal("InfoPopup", Scene.CurrentPopup().name);
+		Scene.ClosePopup("InfoPopup", true);
+		Assert.Equal(true, result);
+		Assert.Equal("PausedPopup", Scene.CurrentPopup().name);
+		Scene.ClosePopup("PausedPopup");
+		Assert.False(Scene.IsPopupOpen());
+
+		GameObject item = BMPool.GetItem("Transfer");
+		Assert.Single(BMPool.GetUsingItems("Transfer"));
+		BMPool.Abandon(item);
+		Assert.Empty(BMPool.GetUsingItems("Transfer"));
+		Assert.Same(item, BMPool.GetItem("Transfer"));
+	}
 }
