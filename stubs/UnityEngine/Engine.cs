@@ -25,10 +25,10 @@ namespace UnityEngine
 		public static void Step() {
 			Time.Advance();
 			foreach (MonoBehaviour b in Live()) {
-				if (!started.Contains(b) && b.isActiveAndEnabled) { started.Add(b); Call(b, "Start", null, false); }
+				if (!started.Contains(b) && b.isActiveAndEnabled) { started.Add(b); Call(b, "Start", null); }
 			}
 			foreach (MonoBehaviour b in Live()) {
-				if (started.Contains(b) && b.isActiveAndEnabled) Call(b, "Update", null, false);
+				if (started.Contains(b) && b.isActiveAndEnabled) Call(b, "Update", null);
 			}
 			foreach (Coroutine c in coroutines.ToList()) {
 				if (!c.done && Ready(c)) Advance(c);
@@ -36,10 +36,10 @@ namespace UnityEngine
 			coroutines.RemoveAll(c => c.done);
 			foreach (var i in invokes.Where(i => i.Item1 <= Time.time).ToList()) {
 				invokes.Remove(i);
-				if (i.Item2 != null) Call(i.Item2, i.Item3, null, false);
+				if (i.Item2 != null) Call(i.Item2, i.Item3, null);
 			}
 			foreach (MonoBehaviour b in Live()) {
-				if (started.Contains(b) && b.isActiveAndEnabled) Call(b, "LateUpdate", null, false);
+				if (started.Contains(b) && b.isActiveAndEnabled) Call(b, "LateUpdate", null);
 			}
 			DestroyPending();
 			foreach (Action a in endOfFrame.ToList()) { endOfFrame.Remove(a); a(); }
@@ -82,7 +82,7 @@ namespace UnityEngine
 		}
 
 		static void Broadcast(string message, object value) {
-			foreach (MonoBehaviour b in Live()) if (b.gameObject.activeInHierarchy) Call(b, message, value, false);
+			foreach (MonoBehaviour b in Live()) if (b.gameObject.activeInHierarchy) Call(b, message, value);
 		}
 
 		static List<MonoBehaviour> Live() {
@@ -94,7 +94,7 @@ namespace UnityEngine
 		internal static void Awake(Component c) {
 			if (!awoken.Add(c)) return;
 			Behaviour b = c as Behaviour;
-			if (b is MonoBehaviour) Call((MonoBehaviour)b, "Awake", null, false);
+			if (b is MonoBehaviour) Call((MonoBehaviour)b, "Awake", null);
 			if (b != null && b.enabled && !c.destroyed && c.gameObject.activeInHierarchy) EnabledChanged(b, true);
 		}
 
@@ -119,7 +119,7 @@ namespace UnityEngine
 		}
 
 		internal static void EnabledChanged(Behaviour b, bool enabled) {
-			if (b is MonoBehaviour m) Call(m, enabled ? "OnEnable" : "OnDisable", null, false);
+			if (b is MonoBehaviour m) Call(m, enabled ? "OnEnable" : "OnDisable", null);
 		}
 
 		internal static void MarkForDestroy(Object obj) { if (!toDestroy.Contains(obj)) toDestroy.Add(obj); }
@@ -154,7 +154,7 @@ namespace UnityEngine
 				if (alone && m.enabled && m.gameObject.activeInHierarchy) EnabledChanged(m, false);
 				StopCoroutines(m, x => true);
 				invokes.RemoveAll(i => i.Item2 == m);
-				if (awoken.Contains(m)) Call(m, "OnDestroy", null, false);
+				if (awoken.Contains(m)) Call(m, "OnDestroy", null);
 			}
 			c.destroyed = true;
 			awoken.Remove(c);
@@ -190,7 +190,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls a message; one that returns IEnumerator runs as a coroutine. False when there is no such method.</summary>
-		internal static bool Call(MonoBehaviour b, string name, object value, bool isMessage) {
+		internal static bool Call(MonoBehaviour b, string name, object value) {
 			if (Find(b.GetType(), name) == null) return false;
 			IEnumerator routine = Invoke(b, name, value) as IEnumerator;
 			if (routine != null) StartCoroutine(b, routine, name);

@@ -42,8 +42,6 @@ namespace UnityEngine
 			entries[name] = new Entry { components = components, setup = setup };
 		}
 
-		public static bool Contains(string name) { return entries.ContainsKey(name) || Rule(name) != null; }
-
 		/// <summary>A name not registered, "X", is the class "XHandler" alone.</summary>
 		static Type Rule(string name) {
 			return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name + "Handler")).FirstOrDefault(t => t != null);
