@@ -103,7 +103,9 @@ public class Scene : MonoBehaviour {
 	public static Scene CurrentScene() { return current; }
 	public static Scene CurrentPopup() { return popups.Count > 0 ? popups[popups.Count - 1] : null; }
 
+	/// <summary>Opens the overlay, one by a name: while it is open, it stays as it is.</summary>
 	public static void ShowOverlay(string name, object param = null) {
+		if (overlays.Exists(o => o.name == name)) return;
 		Scene overlay = Open(name);
 		overlays.Add(overlay);
 		Send<IUIOverlay>(overlay, o => o.OnEnterUIOveray(param));

@@ -33,6 +33,16 @@ public class StoreTests {
 	}
 
 	[Fact]
+	public void RemoveAdsOverlayStaysOneAcrossLevelsAndClosesWithThePlayScene() {
+		using (HostRun host = new HostRun(unlocked: 3, cleared: 1)) {
+			string output = host.Run("tap OnClickPlay", "tap Package=Beginner OnClickPackage", "tap slot2 OnClickLevel", "wait 2",
+				"tap OnClickReset", "tap OnClickNext", "tap OnClickPrev", "show", "tap OnClickBack", "show");
+			Assert.Contains("overlays: RemoveAdsOverlay\n", HostRun.After(output, "show"));
+			Assert.DoesNotContain("overlays:", HostRun.Last(output, "show"));
+		}
+	}
+
+	[Fact]
 	public void RateLevelAsksForARatingOrFeedback() {
 		using (HostRun host = new HostRun(unlocked: 31, cleared: 1)) {
 			string[] toLevel30 = { "tap OnClickPlay", "tap Package=Beginner OnClickPackage", "tap slot30 OnClickLevel", "wait 3",
