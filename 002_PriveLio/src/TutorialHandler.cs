@@ -99,7 +99,7 @@ public class TutorialHandler : MonoBehaviour {
         new Tutorial("challenger2", 10, 00, "Only airliner can pass\nthrough the sky tiles.", new Vector3(0f, 4.0f, -2f), false, 0, true, false, true),
         new Tutorial("challenger2", 10, 01, "No other transportation can pass.", new Vector3(0f, 5.5f, -2f), false, 1, true, true, true),
         new Tutorial("challenger2", 10, 02, "Follow the guide.", new Vector3(0f, 5.5f, -2f), true, 0, false, false, true),
-        new Tutorial("challenger2", 10, 03, "Fantastic!\nYou used Transfer tiles perfectly.", new Vector3(0f, 6.2f, -2f), false, 0, false, false, false)
+        new Tutorial("challenger2", 10, 03, "Fantastic!\nYou used Sky tiles perfectly.", new Vector3(0f, 6.2f, -2f), false, 0, false, false, false)
 	};
     #endregion
 

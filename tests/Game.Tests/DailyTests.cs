@@ -22,7 +22,8 @@ public class DailyTests {
 				+ "&playerid=" + id + "&playername=" + name + "&points=" + points + "&lowest=True&allowduplicates=False&fields=facebookId:,countryCode:US").Wait();
 	}
 
-	static readonly string[] PlayTheStage = { "drag 0,0 0,1 0,2", "drag 1,0 1,1 1,2", "wait 2", "drag 0,0 0,1", "drag 1,0 1,1", "wait 3" };
+	static readonly string[] PlayTheStage = { "drag 0,0 0,1 0,2", "drag 1,0 1,1 1,2", "wait 2", "drag 0,0 0,1", "drag 1,0 1,1", "wait 2",
+		"drag 0,0 0,1 0,2", "drag 1,0 1,1 1,2", "wait 2", "drag 0,0 0,1", "drag 1,0 1,1", "wait 2", "drag 0,0 0,1 0,2", "drag 1,0 1,1 1,2", "wait 3" };
 
 	[Fact]
 	public void ThirtyClearsUnlockTheDailyPage() {
@@ -50,6 +51,7 @@ public class DailyTests {
 			commands.AddRange(new[] { "show", "tap OnClickGet", "wait 3", "show", "tap OnClickOk", "wait 2", "show" });
 			string output = host.Run(commands.ToArray());
 			Assert.Contains("InfoPopup/title: Daily Puzzle", HostRun.After(output, "show"));
+			Assert.Contains("levelText: LEVEL-1/5", HostRun.After(output, "show"));
 			Assert.Contains("GetHintPopup/content: You gained 1 hint!", HostRun.ShowAfter(output, "wait 3"));
 			string clear = HostRun.ShowAfter(output, "tap OnClickGet");
 			Assert.Contains("popups: DailyPuzzleClearPopup", clear);
@@ -66,8 +68,9 @@ public class DailyTests {
 			string output = host.Run("tap OnClickPlay", "wait 2", "tap OnClickLeft", "tap OnClickDailyPuzzle", "wait 2",
 				"drag 0,0 0,1 0,2", "drag 1,0 0,1", "tap OnClickUndo", "show", "tap OnClickReset", "show",
 				"pause", "resume", "show", "tap OnClickClose", "back", "show", "tap OnClickOk", "wait 2", "show");
-			Assert.Contains("T2 M0\n    t2 ..\n    T2 M0", HostRun.ShowAfter(output, "tap OnClickUndo"));
-			Assert.Contains("T2 M0\n    .. ..\n    T2 M0", HostRun.ShowAfter(output, "tap OnClickReset"));
+			// The day of the year picks the stage, so the train's colour is the day's.
+			Assert.Matches(@"T(\d) M0\n    t\1 \.\.\n    T\1 M0", HostRun.ShowAfter(output, "tap OnClickUndo"));
+			Assert.Matches(@"T(\d) M0\n    \.\. \.\.\n    T\1 M0", HostRun.ShowAfter(output, "tap OnClickReset"));
 			Assert.Contains("popups: PausedPopup", HostRun.ShowAfter(output, "resume"));
 			Assert.Contains("popups: QuitThisPuzzlePopup", HostRun.ShowAfter(output, "back"));
 			Assert.Contains("scene: PackageScene", HostRun.Last(output, "show"));

@@ -64,4 +64,17 @@ public class PackageTests {
 			Assert.Contains("scene: MainScene", HostRun.Last(output, "show"));
 		}
 	}
+
+	[Fact]
+	public void SeventhAttendanceGiftOpensTheRewardPackage() {
+		using (HostRun host = new HostRun()) {
+			System.IO.File.WriteAllText(host.Prefs, "{\"REWARD\": \"s:0,1,1,1,1,1,1,0\", \"REWARD_TIME\": \"s:" + System.DateTime.Today.AddDays(-1).ToString("yyyy/MM/dd")
+				+ "\", \"package_beginner1\": \"s:{\\\"locked\\\":false}\", \"level_beginner1_0\": \"s:{\\\"didClear\\\":true}\"}");
+			string output = host.Run("tap OnClosePopup", "tap OnClickPlay", "tap OnClickRight", "tap OnClickRight", "tap OnClickRight", "wait 2", "show",
+				"tap Package=reward1 OnClickPackage", "tap slot1 OnClickLevel", "wait 2", "drag 0,0 0,1 0,2", "drag 1,0 1,1 1,2");
+			Assert.Equal("i:1", host.Pref("Wallet.gift1"));
+			Assert.Contains("Package/name: reward1\n  Package/descText: reward1", HostRun.After(output, "show"));
+			Assert.Contains("\"didClear\":true", host.Pref("level_reward1_0"));
+		}
+	}
 }

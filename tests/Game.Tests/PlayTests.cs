@@ -64,6 +64,18 @@ public class PlayTests {
 	}
 
 	[Fact]
+	public void CrossingTutorialGuidesBothLinesThroughTheCross() {
+		using (HostRun host = new HostRun(unlocked: 1, cleared: 1)) {
+			string output = host.Run("tap OnClickPlay", "tap Package=beginner2 OnClickPackage", "tap slot1 OnClickLevel", "wait 2", "show",
+				"tap tutorial OnClickNext", "drag 0,0 1,0 1,1 1,2 0,2", "drag 0,1 1,1 2,1 2,2 3,2", "show");
+			Assert.Contains("tutorialText: Crossing tiles let two routes can pass.", HostRun.After(output, "show"));
+			Assert.Contains("+0", Board(HostRun.After(output, "show")));
+			Assert.Contains("tutorialText: Amazing! You used Crossing tiles perfectly.", HostRun.Last(output, "show"));
+			Assert.Contains("+2", Board(HostRun.Last(output, "show")));
+		}
+	}
+
+	[Fact]
 	public void ClearSavesTheRecordAndItsPopupGoesOn() {
 		using (HostRun host = new HostRun(unlocked: 2)) {
 			string output = host.Run(To(2, "drag 0,0 0,1 0,2", "drag 1,0 1,1 1,2", "show", "wait 5", "show",
@@ -135,8 +147,8 @@ public class PlayTests {
 	public void TheTimerFailsAndTheBoardTurns() {
 		using (HostRun host = new HostRun(unlocked: 10)) {
 			host.Server = "127.0.0.1:9";
-			string output = host.Run(To(9, "show", "drag 0,0 0,1 0,2", "drag 1,0 1,1 1,2", "wait 6", "tap OnClickNext", "wait 10", "show",
-				"tap OnClickRetry", "wait 10", "tap OnClickContinue", "wait 1", "show", "wait 12", "tap OnClickClose", "wait 2", "show"));
+			string output = host.Run(To(9, "show", "drag 0,0 0,1 0,2", "drag 1,0 1,1 1,2", "wait 6", "tap OnClickNext", "wait 2", "tap tutorial OnClickNext", "wait 10", "show",
+				"tap OnClickRetry", "wait 2", "tap tutorial OnClickNext", "wait 10", "tap OnClickContinue", "wait 1", "show", "wait 12", "tap OnClickClose", "wait 2", "show"));
 			Assert.Contains("board: turned 270 degrees", HostRun.After(output, "show"));
 			Assert.Contains("\"didClear\":true", host.Pref("level_beginner1_8"));
 			Assert.Contains("popups: FailPopup", HostRun.ShowAfter(HostRun.Last(output, "tap OnClickNext"), "wait 10"));
