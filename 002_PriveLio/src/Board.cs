@@ -656,7 +656,7 @@ public class Board : BMRecycler
 					if(hexagon.hasDot)
 						CalculateMoveCount(hexagon);
 										
-					Data.Dot dot = currentLevel.dots[tutorialPathIndex];
+					Data.Dot dot = (currentLevel.dots == null || currentLevel.dots.Length <= tutorialPathIndex) ? CommonFunc.GetDot(tutorialPathIndex) : currentLevel.dots[tutorialPathIndex];
 					int key = dot.t * 10 + dot.c;
 					this.currentPath = GetFlowPath(key);
 					if(hexagon.type == Hexagon.TYPE.CROSS && this.currentPath.IsComplete) return;
@@ -1265,6 +1265,11 @@ public class Board : BMRecycler
 
 	public List<Vector3> ShowGuide(int pathIndex)
 	{
+		Data.Path[] paths = currentLevel.paths;
+		if(pathIndex >= paths.Length)
+		{
+			return null;
+		}
 		StopDotAnimation(tutorialPathIndex);
 		this.tutorialPathIndex = pathIndex;
 		CommonFunc.AbandonUsingGameObject("TutorialHexagon");
@@ -1272,11 +1277,6 @@ public class Board : BMRecycler
 		this.IsTutorial = true;
 		List<Vector3> vPoints = new List<Vector3>();
 		Vector3 vPos = new Vector3();
-		Data.Path[] paths = currentLevel.paths;
-		if(pathIndex >= paths.Length)
-		{
-			return null;
-		}
 		byte[][] tempPoints = this.GetPoints(paths[pathIndex]);
 		int lastNum = tempPoints.Length - 1;
 		hexagons[tempPoints[0][0]][tempPoints[0][1]].ShowDotAnimation();

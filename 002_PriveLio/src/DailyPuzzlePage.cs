@@ -192,13 +192,12 @@ public class DailyPuzzlePage : MonoBehaviour
 				didSuccessLoadTimeData = false;
 				// 실패
 			}
-			
-			// The callback runs at the end of each outer pass, so it also fires after a failed
-			// time fetch.
-			if(callback != null)
-			{
-				callback();
-			}
+		}
+		
+		// The callback runs once, after the tries end, so it also fires after failed time fetches.
+		if(callback != null)
+		{
+			callback();
 		}
 	}
 

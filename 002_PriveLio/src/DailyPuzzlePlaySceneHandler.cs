@@ -1208,6 +1208,7 @@ public class DailyPuzzlePlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBa
         if (www.error != null)
         {
             Debug.LogError("CoUpdateDailyRankingData : " + www.error);
+            ShowPuzzleClearPopup(isNewHighRecord, iTotalTime, topRecord);
         }
         else
         {

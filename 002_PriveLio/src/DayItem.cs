@@ -122,8 +122,8 @@ public class DayItem : MonoBehaviour
 			today.SetActive (false);
 			hint.SetActive (true);
 			hintCount.SetActive (true);
-			// This branch uses day without the null check the other branches make.
-			day.gameObject.SetActive (false);
+			if (day != null)
+				day.gameObject.SetActive (false);
 			hoverImg.SetActive (true);
 			hoverImg.FadeIn (0, 1);
 			fg.gameObject.SetActive (false);

@@ -2132,6 +2132,7 @@ public class EditCtrl : BMRecycler
                 {
                     if (hexa.Num >= 0)
                     {
+                        currFlowPath = GetFlowPath(hexa.Num);
                         currFlowPath.ClearHexagon(hexa);
                         currFlowPath.FixPath();
                     }
@@ -2459,7 +2460,7 @@ public class EditCtrl : BMRecycler
         {
             int idx = deActiveHexagons.Count - 1;
             Debug.Log("active : " + deActiveHexagons[idx].GetLogicalPosition());
-            deActiveHexagons[idx].gameObject.SetActive(true);
+            deActiveHexagons[idx].GetComponent<Renderer>().enabled = true;
             deActiveHexagons.RemoveAt(idx);
         }
 
@@ -2649,7 +2650,7 @@ public class EditCtrl : BMRecycler
                             outl.Add(c);
                         }
                     }
-                    else if (c.IsMovable(beginTransport, prevH, prevH))
+                    else if (c.IsMovable(beginTransport, prevH, h))
                     {
                         if (c.hasDot == false || c.Num == num)
                         {
@@ -2827,12 +2828,13 @@ public class EditCtrl : BMRecycler
                 return true;
             }
 
-            // A failed order leaves partial routes behind. Clearing every path gives the next
-            // order a clean board. The callback runs after each failed order as well as on
-            // success.
-            foreach (var flow in flowPaths)
+            // A failed order leaves partial routes behind. Clearing the paths it routes gives the
+            // next order a clean board; finished paths stay. The callback runs after each failed
+            // order as well as on success.
+            foreach (var path in paths)
             {
-                flow.Clear(false);
+                if (path.points.Length == 2)
+                    GetFlowPath(hexagons[path.points[0][0]][path.points[0][1]]).Clear(false);
             }
 
             if (callback != null)

@@ -464,7 +464,7 @@ public class FlowPath : ICloneable<FlowPath>
             }  
             
 			for (int i = 0; i < fixedHexagons.Count; i++) {
-                fixedHexagons[i].SetBackgroundColor((Hexagon.TRANSPORT)(transportIndex + 1), transportColor);
+                fixedHexagons[i].SetBackgroundColor((Hexagon.TRANSPORT)(trI + 1), trC);
             }
        }
     }
@@ -694,9 +694,9 @@ public class FlowPath : ICloneable<FlowPath>
     }
 
 	/// <summary>
-	/// The stored route may run in either direction. Entry 1 is matched against start or end to
-	/// pick the direction, and entries 2 to pathLen - 2 are then compared cell by cell. Different
-	/// lengths give false.
+	/// The stored route may run in either direction. Entry 0 is matched against start or end to
+	/// pick the direction, and entries 1 to pathLen - 2 are then compared cell by cell. Different
+	/// lengths, or an entry 0 at neither end, give false.
 	/// </summary>
 	public bool IsEqualPath(Data.Path path) {
 		bool res = true;
@@ -707,8 +707,8 @@ public class FlowPath : ICloneable<FlowPath>
 		int pathLen = path.points.Length;
 		int hexaLen = fixedHexagons.Count;
 		if (pathLen == hexaLen) {
-			if (path.points[1][0] == startLog.x && path.points[1][1] == startLog.y) {
-				for (int i = 2  ; i < pathLen - 1 ; i++) {
+			if (path.points[0][0] == startLog.x && path.points[0][1] == startLog.y) {
+				for (int i = 1  ; i < pathLen - 1 ; i++) {
 					Vector2 logPos = fixedHexagons[i].GetLogicalPosition();
 
 					if (path.points[i][0] != logPos.x || path.points[i][1] != logPos.y) {
@@ -717,8 +717,8 @@ public class FlowPath : ICloneable<FlowPath>
 					}
 				}
 			}
-			else if (path.points[1][0] == endLog.x && path.points[1][1] == endLog.y) {
-				for (int i = 2  ; i < pathLen - 1 ; i++) {
+			else if (path.points[0][0] == endLog.x && path.points[0][1] == endLog.y) {
+				for (int i = 1  ; i < pathLen - 1 ; i++) {
 					// Reverse order: with pathLen 6, i = 2 maps to cell 3.
 					int ii = pathLen - i - 1;
 					Vector2 logPos = fixedHexagons[ii].GetLogicalPosition();
@@ -728,6 +728,9 @@ public class FlowPath : ICloneable<FlowPath>
 						return res;
 					}
 				}
+			}
+			else {
+				res = false;
 			}
 		}
 		else {

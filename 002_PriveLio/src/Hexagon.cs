@@ -544,9 +544,9 @@ public class Hexagon : BMRecycler, IPathNode<Hexagon>, IPriorityQueue
 			}
 			
 			int newIndex = Random.Range(0, DataContainer<Data.Root>.Data.currentLevel.paths.Length);
-			// A repeated colour loops again at once without yielding. With one path, newIndex is
-			// always 0 and never differs from index, so the coroutine would never yield.
-			if(index == newIndex) continue;
+			// A repeated colour loops again at once without yielding. With one path there is no
+			// other colour, so it is kept.
+			if(index == newIndex && DataContainer<Data.Root>.Data.currentLevel.paths.Length > 1) continue;
 			
 			index = newIndex;
 			notFilled.color = ConstData.notFillColors[index];			

@@ -308,10 +308,10 @@ public class PackageHandler : BMRecycler
 					});
 				}));
 			}
-			else
+			else if(package.record.locked == false)
 			{
 				// The first tap on a newly unlocked package plays the envelope bounce before
-				// entering the level list.
+				// entering the level list. A package still locked for want of stars stays shut.
 				if(package.record.showUnlockAnimation == false)
 				{
 					StartCoroutine(CoOpenPackage(()=>

@@ -79,6 +79,8 @@ public class ShortestPath
 			
 			closeList.Add(curNode);
 		}
+		// The last node popped is in neither list yet; it is reset with the closed ones.
+		closeList.Add(curNode);
 		if (!curNode.Equal(end))
 		{
 			ResetOpenList(openList);

@@ -55,14 +55,15 @@ public class SlideObejctsInOrder : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Animates a single object. Index 0 resets and lowers every object, so the caller must go
-	/// through the indexes in order starting at 0.
+	/// Animates a single object. Index 0 resets and lowers every object but the UI items, so the
+	/// caller must go through the indexes in order starting at 0.
 	/// </summary>
 	public Sequence In(int idx) {
 		if(idx == 0) {
 			ResetToOriginalPos();
 			
 			for (int i = 0; i < objects.Length; i++) {
+				if (objects[i].GetComponent<tk2dUIItem>() != null) continue;
 				Vector3 position = objects[i].localPosition;
 				position.y -= animationDistance;
 				
@@ -72,8 +73,7 @@ public class SlideObejctsInOrder : MonoBehaviour {
 		
 		Sequence seq = new Sequence();
 
-		// UI items are only faded and never moved; the lowering done for index 0 still applies to
-		// them.
+		// UI items are only faded and never moved, so index 0 does not lower them.
 		tk2dUIItem uiItem = objects[idx].GetComponent<tk2dUIItem>();
 		if(uiItem!=null) {
 			seq.Insert(0, AnimateButotnIdle(uiItem.transform));

@@ -48,7 +48,7 @@ public class UnlockPackagePopupHandler : MonoBehaviour, IPopupWnd {
 		{
 			iapBoard.SetActive(false);
 			rewardBoard.SetActive(true);
-			
+			rewardText.text = package.reward;
 		}
 		else
 		{

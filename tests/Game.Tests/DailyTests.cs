@@ -92,6 +92,18 @@ public class DailyTests {
 			Assert.Contains("DailyPuzzleClearPopup/rankText: No.1", clear);
 			Assert.Contains("DailyPuzzleClearPopup/rankPrefixText: Total", clear);
 		}
+		// With the server down the clear popup still shows, and the score kept for later loads
+		// the ranking board once.
+		using (HostRun host = new HostRun(unlocked: 1, cleared: 1, gameData: Unlocked)) {
+			host.Server = "127.0.0.1:9";
+			var commands = new System.Collections.Generic.List<string> { "tap OnClickPlay", "wait 2", "tap OnClickLeft", "tap OnClickDailyPuzzle", "wait 2" };
+			commands.AddRange(PlayTheStage);
+			commands.AddRange(new[] { "tap OnClickGet", "wait 3", "show", "tap OnClickOk", "wait 3", "show" });
+			string output = host.Run(commands.ToArray());
+			Assert.Contains("popups: DailyPuzzleClearPopup", HostRun.ShowAfter(output, "tap OnClickGet"));
+			Assert.Contains("scene: PackageScene", HostRun.Last(output, "show"));
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(HostRun.Last(output, "tap OnClickOk"), "CoUpdateDailyRankingData Begin"));
+		}
 	}
 
 	[Fact]

@@ -31,5 +31,20 @@ public class EditorTests {
 			Assert.Contains("path 0,1: 1,2 1,1 1,0", exported);
 			Assert.Contains("path 0,2: 3,2 2,2 2,1 2,0", exported);
 		}
+		// Through a cross a route keeps to the cross's turns, judged from the cell it came from.
+		using (HostRun host = new HostRun()) {
+			string output = host.Editor("4 4", "tool cross 1", "click 2,2", "tool dot 0 0", "click 0,2", "click 1,0", "tool dot 0 1", "click 0,1", "click 2,3",
+				"solve", "export");
+			string exported = HostRun.After(output, "export");
+			Assert.Contains("path 0,0: 1,0 2,1 3,1 2,2 1,2 0,2", exported);
+			Assert.Contains("path 0,1: 2,3 2,2 1,1 0,1", exported);
+		}
+		// A pair that cannot be routed leaves the finished path as it was.
+		using (HostRun host = new HostRun()) {
+			string output = host.Editor("2 3", "tool dot 0 0", "click 0,0", "click 0,2", "tool dot 0 1", "click 1,0", "click 1,2",
+				"tool block", "click 1,1", "drag 0,0 0,1 0,2", "solve", "export");
+			Assert.Contains("solve: no routes", output);
+			Assert.Contains("path 0,0: 0,0 0,1 0,2", HostRun.After(output, "export"));
+		}
 	}
 }

@@ -138,6 +138,13 @@ public class InProcessTests : IDisposable {
 		Assert.Equal(-3f, slide.objects[1].localPosition.y, 3);
 		Engine.Run(2);
 		Assert.Equal(0f, slide.objects[1].localPosition.y, 3);
+		// One at a time, a button only fades in where it stands.
+		slide.objects[0].gameObject.AddComponent<tk2dUIItem>();
+		slide.In(0);
+		slide.In(1);
+		Engine.Run(2);
+		Assert.Equal(0f, slide.objects[0].localPosition.y, 3);
+		Assert.Equal(0f, slide.objects[1].localPosition.y, 3);
 
 		// A picture is a quad.
 		GameObject picture = new GameObject("picture");
@@ -147,6 +154,17 @@ public class InProcessTests : IDisposable {
 		Engine.Step();
 		Assert.Equal(4, picture.GetComponent<MeshFilter>().mesh.vertices.Length);
 		Assert.Equal(new Vector3(2.2f, 2.2f, 0), picture.GetComponent<MeshFilter>().mesh.bounds.size);
+	}
+
+	[Fact]
+	public void AnEmptyCellBlinksOnALevelOfOnePath() {
+		Data.Level level = Data.Root.Data.currentLevel;
+		Data.Root.Data.currentLevel = new Data.Level { paths = new[] { new Data.Path() } };
+		Hexagon cell = BMPool.GetItem<Hexagon>("Hexagon", new GameObject("board").transform);
+		bool blinked = System.Threading.Tasks.Task.Run(() => { cell.TutorialShowNotFilledAnimation(); Engine.Run(2); }).Wait(10000);
+		Data.Root.Data.currentLevel = level;
+		Assert.True(blinked);
+		Assert.False(cell.notFilled.gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -23,10 +23,13 @@ public class PackageTests {
 	[Fact]
 	public void TilesOpenTheirPackageOrSayWhatIsMissing() {
 		using (HostRun host = new HostRun(unlocked: 1, cleared: 1)) {
-			string output = host.Run("tap OnClickPlay", "show", "tap Package=beginner2 OnClickPackage", "wait 2", "show", "tap OnClickBack",
+			string output = host.Run("tap OnClickPlay", "show", "tap Package=challenger2 OnClickPackage", "wait 2", "show",
+				"tap Package=beginner2 OnClickPackage", "wait 2", "show", "tap OnClickBack",
 				"tap OnClickRight", "tap Package=terminal1 OnClickPackage", "wait 2", "show", "tap OnClickUnlock", "wait 2", "show",
-				"tap OnClickRight", "tap Package=rushhour2 OnClickPackage", "show", "tap OnClickRate", "tap OnClickStore", "show");
+				"tap OnClickRight", "tap Package=rushhour2 OnClickPackage", "show", "tap OnClickRate", "tap OnClickStore", "show",
+				"tap OnClickClose", "tap OnClickRight", "tap Package=reward1 OnClickPackage", "wait 2", "show");
 			Assert.Contains("Package/descText: beginner2", HostRun.After(output, "show"));
+			Assert.Contains("scene: PackageScene", HostRun.ShowAfter(output, "tap Package=challenger2 OnClickPackage"));
 			Assert.Contains("scene: LevelScene", HostRun.ShowAfter(output, "tap Package=beginner2 OnClickPackage"));
 			string unlock = HostRun.ShowAfter(output, "tap Package=terminal1 OnClickPackage");
 			Assert.Contains("popups: UnlockPackagePopup", unlock);
@@ -36,7 +39,8 @@ public class PackageTests {
 			Assert.Contains("popups: RatePopup", HostRun.ShowAfter(output, "tap Package=rushhour2 OnClickPackage"));
 			Assert.Contains("Store: page opened", HostRun.After(output, "tap OnClickRate"));
 			Assert.Contains("\"rated\":true", host.Pref("gamedata"));
-			Assert.Contains("popups: StorePopup", HostRun.Last(output, "show"));
+			Assert.Contains("popups: StorePopup", HostRun.ShowAfter(output, "tap OnClickStore"));
+			Assert.Contains("UnlockPackagePopup/rewardText: gift1", HostRun.Last(output, "show"));
 		}
 	}
 

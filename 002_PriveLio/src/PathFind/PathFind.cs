@@ -5,9 +5,9 @@ using System.Linq;
 namespace PathFind {
 	public static class PathFind {
 		/// <summary>
-		/// Best-first search. The neighbours callback also receives the last expanded node, which
-		/// lets it take the direction of travel into account. Returns null when the destination
-		/// cannot be reached.
+		/// Best-first search. The neighbours callback also receives the node before this one on its
+		/// path (the start for the start), which lets it take the direction of travel into account.
+		/// Returns null when the destination cannot be reached.
 		/// </summary>
 		public static Path<Node> FindPath<Node>(Node start, Node destination, Func<Node, Node, float> distance, Func<Node, float> estimate, Func<Node, Node, IEnumerable<Node>> neighbours)
 		{
@@ -29,6 +29,7 @@ namespace PathFind {
 					return path;
 
 				closed.Add(path.LastStep);
+				prevNode = path.PreviousSteps != null ? path.PreviousSteps.LastStep : start;
 
 				foreach(var n in neighbours (path.LastStep, prevNode))
 				{
@@ -37,8 +38,6 @@ namespace PathFind {
 					var newPath = path.AddStep(n, d);
 					queue.Enqueue(newPath.TotalCost + estimate(n), newPath);
 				}
-					
-				prevNode = path.LastStep;			
 			}
 
 			return null;
