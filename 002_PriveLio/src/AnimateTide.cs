@@ -58,9 +58,9 @@ public class AnimateTide : MonoBehaviour
 		var yVec = tideRoot.localPosition;
 		Vector3 yMoveVec = new Vector3(yVec.x, yVec.y - (moveSpeedY * Time.deltaTime), 0);
 
-		// The speed flips at either limit; the position is still applied, so it can overshoot by
-		// one frame's step.
-		if (yMoveVec.y <= 0.2f || yMoveVec.y >= 0.7f)
+		// The speed flips at either limit, only while it still moves outward; the position is still
+		// applied, so it can overshoot by one frame's step.
+		if ((yMoveVec.y <= 0.2f && moveSpeedY > 0) || (yMoveVec.y >= 0.7f && moveSpeedY < 0))
 		{
 			// border..
 			moveSpeedY *= -1;

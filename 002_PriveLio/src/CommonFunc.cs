@@ -179,13 +179,14 @@ public static class CommonFunc
     public static float GetBannerHeightInWorld(GameObject go, float _offsetMilli = 0.0f)
     {
         Camera cam = Scene.FindCameraForObject(go);
-        // When no camera is found the result is 0, so callers lay out as if no banner were shown.
+        // When no camera is found the main camera is used; without it the result is 0, so callers
+        // lay out as if no banner were shown.
         if (cam == null)
         {
             Debug.Log("camera not found. use mainCamera");
             cam = Camera.main;
             Debugger.Assert(cam != null, "mainCamera is null");
-            return 0f;
+            if (cam == null) return 0f;
         }
 
         float offset = SeltaVex.BMTool.ConvertMillimeterToWorldLength(cam, _offsetMilli);

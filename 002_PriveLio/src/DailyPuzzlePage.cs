@@ -176,10 +176,11 @@ public class DailyPuzzlePage : MonoBehaviour
 				{
 					if(didSuccessSave) break;
 					
-					// The stored offline record is cleared whenever the save reports back, whether
-					// or not it succeeded.
+					// The stored offline record is cleared once the save reports success; a failed
+					// save keeps it for the next try.
 					DailyRanking.SaveBestScore(offlineRecord, serverDate, success => { 
 						didSuccessSave = success;
+						if(!success) return;
 						PlayerPrefs.SetString("DAILY_PUZZLE_OFFLINE_RECORD", string.Empty);
 						PlayerPrefs.Save();
 					});

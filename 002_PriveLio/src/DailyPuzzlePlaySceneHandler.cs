@@ -456,7 +456,7 @@ public class DailyPuzzlePlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBa
         }
 
         // Both keys get the best time. The offline key is cleared only when a server save reports
-        // back.
+        // success.
         PlayerPrefs.SetString("DAILY_PUZZLE_RECORD", topRecord);
         PlayerPrefs.SetString("DAILY_PUZZLE_OFFLINE_RECORD", topRecord);
         PlayerPrefs.Save();
@@ -1158,9 +1158,10 @@ public class DailyPuzzlePlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBa
 
                     DailyRanking.SaveBestScore(score, serverDate, (success) =>
                     {
-                        // The offline record is cleared whenever the save reports back, whether or
-                        // not it succeeded.
+                        // The offline record is cleared once the save reports success; a failed
+                        // save keeps it for the next try.
                         didSuccessSave = success;
+                        if (!success) return;
                         PlayerPrefs.SetString("DAILY_PUZZLE_OFFLINE_RECORD", "");
                         PlayerPrefs.Save();
                     });

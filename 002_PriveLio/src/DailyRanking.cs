@@ -143,8 +143,9 @@ public static class DailyRanking
                 lowest = true,
                 allowduplicates = false
             };
+            int index = i;
             Playtomic.Leaderboards.Save(ps, (r) => {
-                if (callback != null && i == 109)
+                if (callback != null && index == 109)
                     callback(r.success);
             });
         }

@@ -2377,17 +2377,17 @@ public class EditCtrl : BMRecycler
 
         for (int i = 0; i < blockHexagons.Count; i++)
         {
-            blockHexagons[i].RotateDotAndLetter(60);
+            blockHexagons[i].RotateDotAndLetter(angle);
         }
 
         for (int i = 0; i < riverHexagons.Count; i++)
         {
-            riverHexagons[i].RotateDotAndLetter(60);
+            riverHexagons[i].RotateDotAndLetter(angle);
         }
 
         for (int i = 0; i < cloudHexagons.Count; i++)
         {
-            cloudHexagons[i].RotateDotAndLetter(60);
+            cloudHexagons[i].RotateDotAndLetter(angle);
         }
     }
 

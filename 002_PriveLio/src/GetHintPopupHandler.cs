@@ -87,6 +87,9 @@ public class GetHintPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
     {
         BMSoundHelper.Play("popup_out", false, 1f);
         this.timer = 0f;
+        // The finger and the touch text loop without end; a reopened popup starts them anew.
+        HOTween.Kill(this.finger.transform.GetInstanceID());
+        HOTween.Kill(this.touchText);
     }
 
     public void OnDidEnterPopup()
@@ -95,7 +98,8 @@ public class GetHintPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 
     private void OnClickPopup()
     {
-        if (this.stat == GETHINT_STAT.CLEAR)
+        // The finger is hidden from the first tap on, so a tap during the opening does nothing.
+        if (this.stat == GETHINT_STAT.CLEAR && this.finger.gameObject.activeSelf)
         {
             BMSoundHelper.Play("button_click", false, 1f);
             this.finger.gameObject.SetActive(false);

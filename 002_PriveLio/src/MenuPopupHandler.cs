@@ -62,8 +62,9 @@ public class MenuPopupHandler : MonoBehaviour, IPopupWnd
 		// they stack in a fixed draw order.
 		bgmIcon.transform.localPosition = menu.transform.localPosition + Vector3.forward * 1f;
 		sfxIcon.transform.localPosition = menu.transform.localPosition + Vector3.forward * 2f;
-		feedback.transform.localPosition = menu.transform.localPosition + Vector3.forward * 3f;
-        gamecenterIcon.transform.localPosition = menu.transform.localPosition + Vector3.forward * 4f;
+		noticeIcon.transform.localPosition = menu.transform.localPosition + Vector3.forward * 3f;
+		feedback.transform.localPosition = menu.transform.localPosition + Vector3.forward * 4f;
+        gamecenterIcon.transform.localPosition = menu.transform.localPosition + Vector3.forward * 5f;
 	}
 	
 	IEnumerator CoBtnOpenAnimation()

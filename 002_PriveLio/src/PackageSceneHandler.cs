@@ -98,9 +98,13 @@ public class PackageSceneHandler : MonoBehaviour,
 			StopCoroutine("coAnimateHeyButtonIdle");
 		} else if(pageList2[pageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.RUSHHOUR) {
 			AnimateLockIcon();
+			heyButton.gameObject.SetActive(false);
+			StopCoroutine("coAnimateHeyButtonIdle");
 		}
 		else if(pageList2[pageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.REWARD) {
 			AnimateLockIcon();
+			heyButton.gameObject.SetActive(false);
+			StopCoroutine("coAnimateHeyButtonIdle");
 		}
 		else if(pageList2[pageIndex].mode == PackagePageMode.PACKAGE_PAGE_MODE.DAILY_PUZZLE) {
 			if(!DataContainer<Data.Root>.Data.gameData.record.lockedDailyPuzzle) {

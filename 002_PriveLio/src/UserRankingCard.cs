@@ -44,10 +44,6 @@ public class UserRankingCard : BMRecycler {
 		Ranking = rank;
 
 
-		// Names longer than 10 characters are cut to 10 and get "..." added.
-		if(playerName.Length > 10) 
-			playerName = playerName.Substring(0, 10) + "...";
-
 		rankingText.text = string.Format("#{0}", rank);
 
 
@@ -61,6 +57,9 @@ public class UserRankingCard : BMRecycler {
 				playerName = myFId;
 			}
 		}
+		// Names longer than 10 characters are cut to 10 and get "..." added.
+		if(playerName.Length > 10) 
+			playerName = playerName.Substring(0, 10) + "...";
 		nameText.text = playerName;
 		
 		
