@@ -25,6 +25,14 @@ public class DailyTests {
 	static readonly string[] PlayTheStage = { "drag 0,0 0,1 0,2", "drag 1,0 1,1 1,2", "wait 2", "drag 0,0 0,1", "drag 1,0 1,1", "wait 2",
 		"drag 0,0 0,1 0,2", "drag 1,0 1,1 1,2", "wait 2", "drag 0,0 0,1", "drag 1,0 1,1", "wait 2", "drag 0,0 0,1 0,2", "drag 1,0 1,1 1,2", "wait 3" };
 
+	/// <summary>Goes from the main screen to today's daily puzzle, plays its stage, then the given commands.</summary>
+	static string[] PlayToday(params string[] then) {
+		var commands = new System.Collections.Generic.List<string> { "tap OnClickPlay", "wait 2", "tap OnClickLeft", "tap OnClickDailyPuzzle", "wait 2" };
+		commands.AddRange(PlayTheStage);
+		commands.AddRange(then);
+		return commands.ToArray();
+	}
+
 	[Fact]
 	public void ThirtyClearsUnlockTheDailyPage() {
 		using (HostRun host = new HostRun(unlocked: 31, cleared: 29)) {
@@ -83,10 +91,7 @@ public class DailyTests {
 		using (HostRun host = new HostRun(unlocked: 1, cleared: 1, gameData: Unlocked)) {
 			host.Server = server.Address;
 			Save(server, server.Now().Date, "other", "Ann", 99999);
-			var commands = new System.Collections.Generic.List<string> { "tap OnClickPlay", "wait 2", "tap OnClickLeft", "tap OnClickDailyPuzzle", "wait 2" };
-			commands.AddRange(PlayTheStage);
-			commands.AddRange(new[] { "tap OnClickGet", "wait 3", "show" });
-			string output = host.Run(commands.ToArray());
+			string output = host.Run(PlayToday("tap OnClickGet", "wait 3", "show"));
 			Assert.Contains("r.success : True", output);
 			string clear = HostRun.Last(output, "show");
 			Assert.Contains("DailyPuzzleClearPopup/rankText: No.1", clear);
@@ -96,10 +101,7 @@ public class DailyTests {
 		// the ranking board once.
 		using (HostRun host = new HostRun(unlocked: 1, cleared: 1, gameData: Unlocked)) {
 			host.Server = "127.0.0.1:9";
-			var commands = new System.Collections.Generic.List<string> { "tap OnClickPlay", "wait 2", "tap OnClickLeft", "tap OnClickDailyPuzzle", "wait 2" };
-			commands.AddRange(PlayTheStage);
-			commands.AddRange(new[] { "tap OnClickGet", "wait 3", "show", "tap OnClickOk", "wait 3", "show" });
-			string output = host.Run(commands.ToArray());
+			string output = host.Run(PlayToday("tap OnClickGet", "wait 3", "show", "tap OnClickOk", "wait 3", "show"));
 			Assert.Contains("popups: DailyPuzzleClearPopup", HostRun.ShowAfter(output, "tap OnClickGet"));
 			Assert.Contains("scene: PackageScene", HostRun.Last(output, "show"));
 			Assert.Single(System.Text.RegularExpressions.Regex.Matches(HostRun.Last(output, "tap OnClickOk"), "CoUpdateDailyRankingData Begin"));
