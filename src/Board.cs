@@ -1989,7 +1989,7 @@ public class Board : BMRecycler
 			}
 		}
 		retValue.x = maxX - minX + 1.0f;
-		retValue.y = (maxY - minY) + (1.0f * 0.868f);
+		retValue.y = (maxY - minY) + (1.0f * ConstData.HEXAGON_HEIGHT);
 		Debug.Log("min x : " + minX + ", min Y : " + minY + ", maxX : " + maxX + ", maxY : " + maxY);
 		Debug.Log("pos : " + retValue);
 		return retValue;

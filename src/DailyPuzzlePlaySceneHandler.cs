@@ -776,7 +776,7 @@ public class DailyPuzzlePlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBa
     private void SetBackgroundScale(float boardWidth, float boardHeight, float ratio, bool isRotate)
     {
         float tileSizeWidth = 1.0f;     // 타일 원사이즈.(가로)
-        float tileSizeHeight = 0.868f;  // 타일 원사이즈.(세로)
+        float tileSizeHeight = ConstData.HEXAGON_HEIGHT;  // 타일 원사이즈.(세로)
         // The background is the board size minus half a tile across and one tile down, so it sits
         // under the tile centres.
         float widthCorrecting = boardWidth * ratio - (tileSizeWidth * ratio * 0.50f);
@@ -784,7 +784,7 @@ public class DailyPuzzlePlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBa
 
         if (isRotate)
         {
-            tileSizeWidth = 0.868f;
+            tileSizeWidth = ConstData.HEXAGON_HEIGHT;
             tileSizeHeight = 1.0f;
             widthCorrecting = boardWidth * ratio - tileSizeWidth * ratio;
             heightCorrecting = boardHeight * ratio - (tileSizeHeight * ratio * 0.50f);
@@ -860,7 +860,7 @@ public class DailyPuzzlePlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBa
         float boardWidth = 1.0f + (board.Width - 1) * 0.75f;                     // Hexagon's width = 1.0f, 타일과 타일사이의 차이 (가로축으로, 홀수한 번 짝수한 번 * 0.868f * 0.5f 이나 홀수끼리는 0.
         // Even widths add half a row (0.434) for the offset column. For example, 5x5 gives 4.34
         // and 6x5 gives 4.774.
-        float boardHeight = board.Height * 0.868f + ((board.Width + 1) % 2) * 0.868f * 0.5f;    // Hexagon's height = 0.868f
+        float boardHeight = board.Height * ConstData.HEXAGON_HEIGHT + ((board.Width + 1) % 2) * ConstData.HEXAGON_HEIGHT * 0.5f;    // Hexagon's height = 0.868f
 
         // 계산2
         float bannerHeight = CommonFunc.GetBannerHeightInWorld(this.gameObject, 0.0f);
@@ -869,7 +869,7 @@ public class DailyPuzzlePlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBa
 
         // 위치 보정
         Vector3 boardPos = new Vector3(-(boardWidth * boardScaleRatio) * 0.5f + (1.0f * boardScaleRatio) * 0.5f,
-                                       -(boardHeight * boardScaleRatio) * 0.5f + (0.868f * boardScaleRatio) * 0.5f,
+                                       -(boardHeight * boardScaleRatio) * 0.5f + (ConstData.HEXAGON_HEIGHT * boardScaleRatio) * 0.5f,
                                        0.0f);
         SetBoardRootPosition(boardPos, boardScaleRatio, false);
         SetBackgroundScale(boardWidth, boardHeight, boardScaleRatio, false);
@@ -893,7 +893,7 @@ public class DailyPuzzlePlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBa
         InitBoardRootAndBackground(true);
 
         // 세로, 가로 길이르 변경
-        float boardHeight = board.Height * (0.868f) + ((board.Width + 1) % 2) * 0.868f * 0.5f;
+        float boardHeight = board.Height * ConstData.HEXAGON_HEIGHT + ((board.Width + 1) % 2) * ConstData.HEXAGON_HEIGHT * 0.5f;
         float boardWidth = 1.0f + (board.Width - 1) * 0.75f;
 
         // 계산2
@@ -908,13 +908,13 @@ public class DailyPuzzlePlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBa
         // The offset sign follows the turn direction, so the board stays centred after rotating.
         if (angle == -90.0f)
         {
-            boardPos = new Vector3(-(boardHeight * boardScaleRatio) * 0.5f + (0.868f * boardScaleRatio) * 0.5f,
+            boardPos = new Vector3(-(boardHeight * boardScaleRatio) * 0.5f + (ConstData.HEXAGON_HEIGHT * boardScaleRatio) * 0.5f,
                                                             (boardWidth * boardScaleRatio) * 0.5f - (1.0f * boardScaleRatio) * 0.5f,
                                                              0.0f);
         }
         else
         {
-            boardPos = new Vector3((boardHeight * boardScaleRatio) * 0.5f - (0.868f * boardScaleRatio) * 0.5f,
+            boardPos = new Vector3((boardHeight * boardScaleRatio) * 0.5f - (ConstData.HEXAGON_HEIGHT * boardScaleRatio) * 0.5f,
                                                             -(boardWidth * boardScaleRatio) * 0.5f + (1.0f * boardScaleRatio) * 0.5f,
                                                              0.0f);
         }
@@ -989,7 +989,7 @@ public class DailyPuzzlePlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBa
         float topButtonAreaHeight = 1.5f;
         float bottomMarginHeight = 2.5f;
         float bannerHeight = 0.0f;
-        Vector2 dotSize = new Vector2(1.0f, 0.868f);
+        Vector2 dotSize = new Vector2(1.0f, ConstData.HEXAGON_HEIGHT);
         float boardWidth = dotSize.x + (board.Width - 1) * 0.75f;                     // Hexagon's width = 1.0f, 타일과 타일사이의 차이 (가로축으로, 홀수한 번 짝수한 번 * 0.868f * 0.5f 이나 홀수끼리는 0.
         float boardHeight = board.Height * dotSize.y + ((board.Width + 1) % 2) * dotSize.y * 0.5f;    // Hexagon's height = 0.868f
 

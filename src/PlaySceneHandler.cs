@@ -1177,7 +1177,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 	void SetBackgroundScale( float boardWidth, float boardHeight, float ratio, bool isRotate )
 	{
 		float cellWidth = 1;
-		float cellHeight = 0.868f;
+		float cellHeight = ConstData.HEXAGON_HEIGHT;
 		// Background size trims half a cell of width and a full cell height of overhang from the
 		// footprint. The rotated case swaps which side loses the half. The final scale is then
 		// shrunk by 1.5%.
@@ -1186,7 +1186,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 
 		if( isRotate )
 		{
-			cellWidth = 0.868f;
+			cellWidth = ConstData.HEXAGON_HEIGHT;
 			cellHeight = 1f;
 
 			width = ( boardWidth * ratio ) - ( cellWidth * ratio );
@@ -1241,7 +1241,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		// widths add half a cell height. Example: Width 5, Height 5 gives 1 + 4 * 0.75 = 4 wide
 		// and 5 * 0.868 = 4.34 high.
 		float boardWidth = ( 1 + ( board.Width - 1 ) * 0.75f );
-		float boardHeight = ( ( board.Height * 0.868f ) + ( board.Width + 1 ) % 2 * 0.868f * 0.5f );
+		float boardHeight = ( ( board.Height * ConstData.HEXAGON_HEIGHT ) + ( board.Width + 1 ) % 2 * ConstData.HEXAGON_HEIGHT * 0.5f );
 
 		float margineOfTrayHeight = CommonFunc.GetBannerHeightInWorld ( gameObject );
 	
@@ -1250,7 +1250,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 
 		// Offsets the root so the board is centred on formRoot. The half cell is added back
 		// because the first cell is placed by its centre, not its corner.
-		Vector3 boardPos = new Vector3( -( boardWidth * ratio * 0.5f ) + 1 * ratio * 0.5f, -( boardHeight * ratio * 0.5f ) + 0.868f * ratio * 0.5f, 0 );
+		Vector3 boardPos = new Vector3( -( boardWidth * ratio * 0.5f ) + 1 * ratio * 0.5f, -( boardHeight * ratio * 0.5f ) + ConstData.HEXAGON_HEIGHT * ratio * 0.5f, 0 );
 
 		SetBoardRootPosition ( boardPos, ratio, isRotate: false );
 
@@ -1266,7 +1266,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 
 		// Same footprint as SetBoardPositionAndScale with width and height swapped, because the
 		// board is turned a quarter turn.
-		float boardWidth = ( ( board.Height * 0.868f ) + ( board.Width + 1 ) % 2 * 0.868f * 0.5f );
+		float boardWidth = ( ( board.Height * ConstData.HEXAGON_HEIGHT ) + ( board.Width + 1 ) % 2 * ConstData.HEXAGON_HEIGHT * 0.5f );
 		float boardHeight = ( 1 + ( board.Width - 1 ) * 0.75f );
 		
 		float margineOfTrayHeight = CommonFunc.GetBannerHeightInWorld ( gameObject );
@@ -1279,9 +1279,9 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		// The anchor corner depends on the turn direction. For -90 the first cell ends up
 		// top-left, for any other angle bottom-right.
 		if( angle == -90 )
-			boardPos = new Vector3( -( boardWidth * ratio * 0.5f ) + 0.868f * ratio * 0.5f, boardHeight * ratio * 0.5f - 1 * ratio * 0.5f, 0 );
+			boardPos = new Vector3( -( boardWidth * ratio * 0.5f ) + ConstData.HEXAGON_HEIGHT * ratio * 0.5f, boardHeight * ratio * 0.5f - 1 * ratio * 0.5f, 0 );
 		else
-			boardPos = new Vector3( boardWidth * ratio * 0.5f - 0.868f * ratio * 0.5f, -( boardHeight * ratio * 0.5f ) + 1 * ratio * 0.5f, 0 );
+			boardPos = new Vector3( boardWidth * ratio * 0.5f - ConstData.HEXAGON_HEIGHT * ratio * 0.5f, -( boardHeight * ratio * 0.5f ) + 1 * ratio * 0.5f, 0 );
 		 
 		SetBoardRootPosition ( boardPos, ratio, isRotate: true );
 
@@ -1438,7 +1438,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 
 		float bannerHeight = 0;
 
-		Vector2 cellSize = new Vector2( 1, 0.868f );
+		Vector2 cellSize = new Vector2( 1, ConstData.HEXAGON_HEIGHT );
 
 		float boardWidth = ( cellSize.x + ( board.Width - 1 ) * 0.75f );
 		float boardHeight = ( ( board.Height * cellSize.y ) + ( board.Width + 1 ) % 2 * cellSize.y * 0.5f );

@@ -23,7 +23,7 @@ public class TutorialHexagon : BMRecycler {
 		pos.z = -1.0f;
 		transform.localPosition = pos;
 		transform.localRotation = Quaternion.Euler (Vector3.zero);
-		transform.localScale = new Vector3(0.2835f, 0.2835f, 1.0f);
+		transform.localScale = new Vector3(ConstData.HEXAGON_SCALE, ConstData.HEXAGON_SCALE, 1.0f);
 		
 		effect.SetActive (false);
 		warn.SetActive (false);
