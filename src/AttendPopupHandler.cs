@@ -24,11 +24,11 @@ public class AttendPopupHandler : MonoBehaviour, IPopupWnd {
 	public void OnEnterPopup(object param) {
 		
 		
-		string rewardTime = "REWARD";
+		string rewardKey = "REWARD";
 
 		// Stored format: a completed-cycle counter, then seven day slots, where "0" means
 		// unclaimed and other values are the amount granted.
-		string reward = PlayerPrefs.GetString(rewardTime, "0,0,0,0,0,0,0,0");		
+		string reward = PlayerPrefs.GetString(rewardKey, "0,0,0,0,0,0,0,0");		
 
 		
 		PlayerPrefs.SetString("REWARD_TIME", DateTime.Today.ToString("yyyy/MM/dd"));
@@ -43,9 +43,9 @@ public class AttendPopupHandler : MonoBehaviour, IPopupWnd {
 	// When the seventh day is claimed, a new cycle starts and the counter goes up by one.
 	if(dailyRewardInfo[7] != "0")
 		{	
-			PlayerPrefs.SetString(rewardTime, (Convert.ToInt32(dailyRewardInfo[0]) + 1) + ",0,0,0,0,0,0,0");
+			PlayerPrefs.SetString(rewardKey, (Convert.ToInt32(dailyRewardInfo[0]) + 1) + ",0,0,0,0,0,0,0");
 			PlayerPrefs.Save();
-			reward = PlayerPrefs.GetString(rewardTime, "0,0,0,0,0,0,0,0");
+			reward = PlayerPrefs.GetString(rewardKey, "0,0,0,0,0,0,0,0");
 			dailyRewardInfo = reward.Split(',');
 		}
 
@@ -54,7 +54,7 @@ public class AttendPopupHandler : MonoBehaviour, IPopupWnd {
 		for(int i = 1; i < 8; i ++) {
 			// Only the first unclaimed day is granted on each open; each open grants one day.
 			if(first == -1 && dailyRewardInfo[i] == "0") {
-				int percent = 1;
+				int rewardCount = 1;
 				// The seventh day grants a gift only for the first three cycles, then grants hints
 				// like the other days.
 				if(i == 7 && Convert.ToInt32(dailyRewardInfo[0]) < 3){
@@ -64,21 +64,21 @@ public class AttendPopupHandler : MonoBehaviour, IPopupWnd {
 
 					//select open giftbox 
 
-					daily[i-1].SetAttendUI(i-1, 0, percent, true);
+					daily[i-1].SetAttendUI(i-1, 0, rewardCount, true);
 					
 
 				} else {
 					
-					percent = daily[i-1].GetRewardHint(i -1);	
-					PriveLio.Wallet.Gain("Hint", percent, "daily");
+					rewardCount = daily[i-1].GetRewardHint(i -1);	
+					PriveLio.Wallet.Gain("Hint", rewardCount, "daily");
 
-					daily[i-1].SetAttendUI(i-1, 0, percent, false);
+					daily[i-1].SetAttendUI(i-1, 0, rewardCount, false);
 					
 				}
 
 
 				// The granted amount is stored so it is non-zero and the day counts as claimed.
-				dailyRewardInfo[i] = percent.ToString();
+				dailyRewardInfo[i] = rewardCount.ToString();
 				SetDailyReward();
 				first = i;
 

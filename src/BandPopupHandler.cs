@@ -58,13 +58,13 @@ public class BandPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
     {
         tk2dCamera tk2dCamera = Scene.SceneCamera.GetComponent<tk2dCamera>();
         float screenRatio = tk2dCamera.ScreenExtents.width / tk2dCamera.ScreenExtents.height;
-        float screenratio = 0.6f;
+        float baseRatio = 0.6f;
 
         // Widens the board horizontally on screens wider than 0.6 width per height; for example
         // 0.75 gives scale 1.25, and narrower screens keep the unscaled board.
-        if (screenRatio > screenratio)
+        if (screenRatio > baseRatio)
         {
-            float scale = screenRatio / screenratio;
+            float scale = screenRatio / baseRatio;
             board.scale = new Vector3(scale, 1, 1);
         }
         else

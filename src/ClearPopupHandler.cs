@@ -128,8 +128,6 @@ public class ClearPopupHandler : MonoBehaviour, IPopupWnd
         SetButtons(isClearPackage);
         SetClearText(clearCount, bestClearCount, isBest, isClearPackage);
 
-        var totalGainStarCount = Data.Root.Data.GetTotalStarCount();
-
         if (!isClearPackage)
         {
 			closeButton.SetActive(true);
@@ -137,8 +135,8 @@ public class ClearPopupHandler : MonoBehaviour, IPopupWnd
             // left mid-animation. Unlocking a package also happens only in these callbacks.
             StartCoroutine(coAnimateGainStar(starCount, () =>
             {
-                var ok = GetNextUnlockPackageProgress();
-                var up = GetUnlockPackage();
+                GetNextUnlockPackageProgress();
+                GetUnlockPackage();
                 
                 btnRetry.SetActive(true);
                 btnNext.SetActive(true);
@@ -149,8 +147,8 @@ public class ClearPopupHandler : MonoBehaviour, IPopupWnd
 			closeButton.SetActive(false);
             StartCoroutine(coAnimateClearPackage(() =>
             {
-                var ok = GetNextUnlockPackageProgress();
-                var up = GetUnlockPackage();
+                GetNextUnlockPackageProgress();
+                GetUnlockPackage();
                 
                 btnRetry.SetActive(true);
                 btnNext.SetActive(true);

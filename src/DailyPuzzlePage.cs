@@ -27,7 +27,7 @@ public class DailyPuzzlePage : MonoBehaviour
 
 	const float CARD_GAP = 1.72f;
 	const int RETRY_COUNT = 500;
-	const string MSG_FAIL_SEVER = "OUCH!\nSome error occurred during\nserver connection.";
+	const string MSG_FAIL_SERVER = "OUCH!\nSome error occurred during\nserver connection.";
 	const string MSG_FAIL_INTERNET = "Please check your network connection\nand try again.";
 	const string DID_SEE_YESTERDAY_WINNERS_KEY = "DID_SEE_YESTERDAY_WINNERS";
 
@@ -428,7 +428,7 @@ public class DailyPuzzlePage : MonoBehaviour
 			// 서버 접속 실패
 			UnityEngine.Debug.LogError("CoUpdateDailyRankingData : " + www1.error);
 			loadingMessage.SetActive(true);
-			loadingMessage.GetComponent<tk2dTextMesh>().text = MSG_FAIL_SEVER;
+			loadingMessage.GetComponent<tk2dTextMesh>().text = MSG_FAIL_SERVER;
 
 			// 로컬 타임을 가져온다.
 			CheckDailyRewardTime(DateTime.Now.ToString("yyyyMMdd"));
@@ -438,12 +438,12 @@ public class DailyPuzzlePage : MonoBehaviour
 		{
 			UnityEngine.Debug.Log("CoUpdateDailyRankingData End");
 			// 서버 접속 성공
-			DailyRankingInfo rankingIndo = JsonReader.Deserialize<DailyRankingInfo>(www1.text);
+			DailyRankingInfo rankingInfo = JsonReader.Deserialize<DailyRankingInfo>(www1.text);
 			
-			if(rankingIndo == null || www2.text == null)
+			if(rankingInfo == null || www2.text == null)
 			{
 				loadingMessage.SetActive(true);
-				loadingMessage.GetComponent<tk2dTextMesh>().text = MSG_FAIL_SEVER;
+				loadingMessage.GetComponent<tk2dTextMesh>().text = MSG_FAIL_SERVER;
 
 				// 로컬 타임을 가져온다.
 				CheckDailyRewardTime(DateTime.Now.ToString("yyyyMMdd"));
@@ -460,13 +460,13 @@ public class DailyPuzzlePage : MonoBehaviour
 				StartCoroutine("coUpdateTimeLeftFromServerTime", now);
 				
 				// 모든 랭킹 저장
-				var todayRanking = rankingIndo.lineconnecthex_daily_today;
+				var todayRanking = rankingInfo.lineconnecthex_daily_today;
 				UpdateUserRankings(RANKING_MODE.WORLD, todayRanking);
 				// mode must match the index used by UpdateUserRankings, because the show/hide
 				// button and myScoreUI read myScoreCards[mode].
 				mode = (int)RANKING_MODE.WORLD;
 				
-				var yesterdayRanking = rankingIndo.lineconnecthex_daily_yesterday;
+				var yesterdayRanking = rankingInfo.lineconnecthex_daily_yesterday;
 				
 				var didSeeYesterDayAward = PlayerPrefs.GetString(DID_SEE_YESTERDAY_WINNERS_KEY);
 				// Compared with the stored key in yyMMdd form. The popup is skipped when they
@@ -496,7 +496,7 @@ public class DailyPuzzlePage : MonoBehaviour
 		else
 		{
 			// 유저 아이디에 해당하는 카드 찾기
-			bool finded = false;
+			bool found = false;
 			var inTop100 = IsMyRankinginTop100(todayRanking);
 			
 			for(int i = 0; i < todayRanking.Count; i++)
@@ -519,7 +519,7 @@ public class DailyPuzzlePage : MonoBehaviour
 						card.SetDataForMyCard(todayRanking[i], false);
 					}
 					
-					finded = true;
+					found = true;
 				}
 			}
 			
@@ -552,13 +552,13 @@ public class DailyPuzzlePage : MonoBehaviour
 				card.transform.localScale = Vector3.one;
 			}
 			
-			if(finded == false)
+			if(found == false)
 			{
 				SetEmptyPlayerData(mode);
 			}
 
 			int rankingLength;
-			if(finded == true)
+			if(found == true)
 			{
 				// 마지막 순위 유저는 표시하지 않으므로 제외 시킴.
 				rankingLength = todayRanking.Count - 1; // contents 길이 구하기 위해서 -1
@@ -756,16 +756,16 @@ public class DailyPuzzlePage : MonoBehaviour
 		var androidId = PriveLio.Profile.ADID;
 		var playerId = PlayerPrefs.GetString("PLAYER_ID", androidId);
 		
-		string prefix = "ID";
-		string dictionary = "0123456789";
+		string newId = "ID";
+		string digits = "0123456789";
 
 		if(playerId.Equals(androidId))
 		{
 			for(int i = 0; i < 8; i++)
 			{
-				prefix += dictionary[UnityEngine.Random.Range(0, dictionary.Length)];
+				newId += digits[UnityEngine.Random.Range(0, digits.Length)];
 			}
-			PlayerPrefs.SetString("PLAYER_ID", prefix);
+			PlayerPrefs.SetString("PLAYER_ID", newId);
 			PlayerPrefs.Save();
 		}
 	}

@@ -1225,8 +1225,6 @@ public class DailyPuzzlePlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBa
                 yield break;
             }
 
-            string onlineTimestamp = www2.text;
-
             todayDailyRanking = data.lineconnecthex_daily_today;
 
             ShowPuzzleClearPopup(isNewHighRecord, iTotalTime, topRecord);
@@ -1268,7 +1266,7 @@ public class DailyPuzzlePlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBa
     /// <returns> 2, 1, 0 순으로 중복기록, 1번기록, 미기록.</returns>
     private int IsMyRankinginTop100()
     {
-        int rank = 0;
+        int count = 0;
         bool isEmpty = !todayDailyRanking.Any();
 
         if (!isEmpty)
@@ -1280,17 +1278,17 @@ public class DailyPuzzlePlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBa
 
                 if (todayDailyRanking[i].playerid == PriveLio.Profile.ADID)
                 {
-                    rank++;
+                    count++;
                 }
             }
         }
 
         // Any count above 1 is reported as 2.
-        if (rank > 1)
+        if (count > 1)
         {
             return 2;
         }
-        else if (rank == 1)
+        else if (count == 1)
         {
             return 1;
         }

@@ -60,8 +60,7 @@ public static class DailyRanking
 
     public static WWW GetServerTime()
     {
-        WWW www = new WWW("http://api.games.example/api/time.php");
-        return www;
+        return new WWW("http://api.games.example/api/time.php");
     }
 
     /// <summary>
@@ -73,8 +72,7 @@ public static class DailyRanking
         string format = "yyyyMMddHHmmss";
         DateTime date = DateTime.ParseExact(dateString, format, null);
         string tomorrowString = date.AddDays(1).ToString("yyyyMMdd000000");
-        DateTime tomorrow = DateTime.ParseExact(tomorrowString, format, null);
-        return tomorrow;
+        return DateTime.ParseExact(tomorrowString, format, null);
     }
 
     static string GetPlayerId()
@@ -83,17 +81,17 @@ public static class DailyRanking
         // plus 8 random digits is saved, and later calls return that value.
         string deviceuniqueIdentifier = PriveLio.Profile.ADID;
         string id = PlayerPrefs.GetString("PLAYER_ID", deviceuniqueIdentifier);
-        string keyword = "ID";
-        string num = "0123456789";
+        string newId = "ID";
+        string digits = "0123456789";
         if (id.Equals(deviceuniqueIdentifier))
         {
             for (int i = 0; i < 8; ++i)
             {
-                keyword += num[UnityEngine.Random.Range(0, num.Length)];
+                newId += digits[UnityEngine.Random.Range(0, digits.Length)];
             }
-            PlayerPrefs.SetString("PLAYER_ID", keyword);
+            PlayerPrefs.SetString("PLAYER_ID", newId);
             PlayerPrefs.Save();
-            return keyword;
+            return newId;
         }
 
         return id;
@@ -158,15 +156,15 @@ public static class DailyRanking
     static string GetPlayerDummyId(string uid)
     {
         string deviceuniqueIdentifier = uid;
-        string keyword = "ID";
-        string num = "0123456789";
+        string newId = "ID";
+        string digits = "0123456789";
         if (deviceuniqueIdentifier.Equals(uid))
         {
             for (int i = 0; i < 8; ++i)
             {
-                keyword += num[UnityEngine.Random.Range(0, num.Length)];
+                newId += digits[UnityEngine.Random.Range(0, digits.Length)];
             }
-            return keyword;
+            return newId;
         }
 
         return deviceuniqueIdentifier;
