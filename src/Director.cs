@@ -451,7 +451,7 @@ public class Director : MonoBehaviour {
 	{
 		if(!UncleBill.IsRich)
 		{
-			Context.AdManager.Run (273);
+			Context.AdManager.Run (AdManagerMode.Banner | AdManagerMode.Interstitial | AdManagerMode.Video);
 			// On the first run, interstitials are held back for 180 seconds after the ads start.
 			if(Context.BMPlatform.isFirstRun)
 			{

@@ -724,7 +724,7 @@ public class Hexagon : BMRecycler, IPathNode<Hexagon>, IPriorityQueue
 		
 		// Dir.NONE evaluates as 6 here, so a missing from or to neighbour sorts into v2 (end of
 		// route) or into both values (lone start).
-		if(v1 == 6)
+		if(v1 == (int)ConstData.Dir.NONE)
 		{
 //			Start
 			
@@ -733,7 +733,7 @@ public class Hexagon : BMRecycler, IPathNode<Hexagon>, IPriorityQueue
 
 			return;
 		}
-		else if(v2 == 6)
+		else if(v2 == (int)ConstData.Dir.NONE)
 		{
 //			End
 			

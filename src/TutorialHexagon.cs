@@ -197,12 +197,12 @@ public class TutorialHexagon : BMRecycler {
 			dir2 = temp;
 		}	
 		
-		if(6 == dir1) {
+		if((int)ConstData.Dir.NONE == dir1) {
 			RenderReset ();
 			return;
 		}
 		
-		if(6 == dir2) {								
+		if((int)ConstData.Dir.NONE == dir2) {								
 			GameObject obj = start.activeSelf ? start2 : start;					 
 			obj.transform.localRotation = Quaternion.Euler (new Vector3(0, 0, dir1 * -60 + 180));		
 			obj.SetActive (true);
