@@ -748,7 +748,7 @@ public class Board : BMRecycler
 						key = hexagon.CrossNum;
 					if( key >= 0)
 					{
-						bool bResult = currentPath.Remove(hexagon);
+						currentPath.Remove(hexagon);
 						if(currentPath.IsComplete) return;
 						// Cutting into a finished path marks it broken, which is what lets
 						// OnMouseUp capture an undo state.
@@ -757,10 +757,10 @@ public class Board : BMRecycler
 							BMSoundHelper.Play("disconnect",false, 1f);
 							GetFlowPath(key).IsBroken = true;
 						}
-						bool bResultCross = GetFlowPath(key).Remove(hexagon);
+						GetFlowPath(key).Remove(hexagon);
 					}
 					else {
-						bool bResult = currentPath.Remove(hexagon);
+						currentPath.Remove(hexagon);
 						if(currentPath.IsComplete) return;
 						if(currentPath.PassOtherPath())
 						{
@@ -795,14 +795,14 @@ public class Board : BMRecycler
 							{
 								return;
 							}
-							bool bResult = GetFlowPath(key).Remove(hexagon);
+							GetFlowPath(key).Remove(hexagon);
 							RevertOtherPath(currentPath.Num);
 						}
 					}	
 					else
 					{
 						Debug.LogError("이런 경우가 있어????");
-						bool rResult = currentPath.Remove(hexagon);
+						currentPath.Remove(hexagon);
 						RevertOtherPath(currentPath.Num);
 					}
 				}
@@ -1146,7 +1146,6 @@ public class Board : BMRecycler
 		bool connected = true;
 
 		Data.Path[] paths = currentLevel.paths;
-		Data.Dot[] dots = new Data.Dot[paths.Length];
 		for (int i = 0, count = paths.Length; i < count; ++i) 
 		{
 			int x1 = paths[i].points[0][0];
@@ -1307,12 +1306,12 @@ public class Board : BMRecycler
 
 		// An endpoint seen a second time is shared by several paths and gets a highlight. An
 		// endpoint shared by three paths gets two.
-		List<Point> doupable = new List<Point>();
+		List<Point> seenPoints = new List<Point>();
 		Point pt;
 		for(int i = 0, count = paths.Length; i < count; i++)
 		{
 			pt = new Point(paths[i].points[0][0], paths[i].points[0][1]);
-			if(doupable.Contains(pt))
+			if(seenPoints.Contains(pt))
 			{
 				TutorialHexagon hexaD = BMPool.GetItem<TutorialHexagon>("TutorialHexagon", this.boardRoot.transform);
 				hexaD.Init(pt.x, pt.y);
@@ -1321,10 +1320,10 @@ public class Board : BMRecycler
 			}
 			else 
 			{
-				doupable.Add(pt);
+				seenPoints.Add(pt);
 			}
 			pt = new Point(paths[i].points[paths[i].points.Length-1][0], paths[i].points[paths[i].points.Length-1][1]);
-			if(doupable.Contains(pt))
+			if(seenPoints.Contains(pt))
 			{
 				TutorialHexagon hexaD = BMPool.GetItem<TutorialHexagon>("TutorialHexagon", this.boardRoot.transform);
 				hexaD.Init(pt.x, pt.y);
@@ -1333,7 +1332,7 @@ public class Board : BMRecycler
 			}
 			else 
 			{
-				doupable.Add(pt);
+				seenPoints.Add(pt);
 			}
 		}
 		for(int i = 0, count = crossHexagons.Count; i < count; i++)
@@ -1406,8 +1405,6 @@ public class Board : BMRecycler
 		int lastIndex = points.Length - 1;
 		int x1 = points[0][0];
 		int y1 = points[0][1];
-		int x2 = points[lastIndex][0];
-		int y2 = points[lastIndex][1];
 		
 		if(hexagons[x1][y1].type == Hexagon.TYPE.TRANSFER)
 		{
@@ -2004,15 +2001,15 @@ public class Board : BMRecycler
 	{
 		// The stage name is the upper-cased package name plus the 1-based level index, so index 2
 		// gives "NAME_3". No stage event is sent in tutorial or daily puzzle mode.
-		string p = String.Empty;
+		string stageName = String.Empty;
 		if (mode == MODE.TUTORIAL) {
-			p = "Tutorial";
+			stageName = "Tutorial";
 		} else {
-			p = DataContainer<Data.Root>.Data.currentPackage.name.ToUpper();
+			stageName = DataContainer<Data.Root>.Data.currentPackage.name.ToUpper();
 		}
 		if(mode != MODE.TUTORIAL && mode != MODE.DAILYPUZZLE)
 		{
-			DWATTHelper.startStageEvent( string.Format("{0}_{1}", p, currentLevelIndex + 1 ));
+			DWATTHelper.startStageEvent( string.Format("{0}_{1}", stageName, currentLevelIndex + 1 ));
 			Scene.SendMessage<PlaySceneHandler>("InitDWATTFlag");
 		}
 	}

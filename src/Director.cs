@@ -116,9 +116,9 @@ public class Director : MonoBehaviour {
 
 		LoadPromotion();
 
-		string prefix = "_private";
+		string suffix = "_private";
 		string url = "http://playtomic.privelio.com:3000/";
-		Playtomic.Initialize("YOUR_PLAYTOMIC_GAME_ID", "YOUR_PLAYTOMIC_GAME_ID" + prefix, url);
+		Playtomic.Initialize("YOUR_PLAYTOMIC_GAME_ID", "YOUR_PLAYTOMIC_GAME_ID" + suffix, url);
 		// ADREWARD is cleared on every launch, so IsAdInterstitialReward can grant at most one
 		// reward per app session.
 		PlayerPrefs.SetInt("ADREWARD", 0);

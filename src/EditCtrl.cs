@@ -1254,10 +1254,10 @@ public class EditCtrl : BMRecycler
                             currentPath.DotRemove(hexa);
                             if (currentPath.GetStartHexagon() == null && currentPath.GetEndHexagon() == null)
                             {
-                                int n3 = GetFlowPathIndex(n);
-                                if (n3 > -1)
+                                int idx = GetFlowPathIndex(n);
+                                if (idx > -1)
                                 {
-                                    flowPaths.RemoveAt(n3);
+                                    flowPaths.RemoveAt(idx);
                                 }
                                 currentPath = null;
                             }
@@ -1328,10 +1328,10 @@ public class EditCtrl : BMRecycler
                     currentPath.DotRemove(hexa);
                     if (currentPath.GetStartHexagon() == null && currentPath.GetEndHexagon() == null)
                     {
-                        int n3 = GetFlowPathIndex(n);
-                        if (n3 > -1)
+                        int idx = GetFlowPathIndex(n);
+                        if (idx > -1)
                         {
-                            flowPaths.RemoveAt(n3);
+                            flowPaths.RemoveAt(idx);
                         }
                         currentPath = null;
                     }
@@ -2036,7 +2036,6 @@ public class EditCtrl : BMRecycler
         }
 
         var paths = currentLevel.paths;
-        Data.Dot[] dots = new Data.Dot[paths.Length];
 
         for (int i = 0, iCount = paths.Length; i < iCount; i++)
         {
@@ -2158,27 +2157,23 @@ public class EditCtrl : BMRecycler
     byte[][] GetPoints(Data.Path path)
     {
         byte[][] points = path.points;
-        byte[][] pp = new byte[points.Length][];
+        byte[][] copiedPoints = new byte[points.Length][];
 
         int length = points.Length - 1;
 
         int sx = points[0][0];
         int sy = points[0][1];
 
-
-        int ex = points[length][0];
-        int ey = points[length][1];
-
         if (hexagons[sx][sy].type == Hexagon.TYPE.TRANSFER)
         {
             for (int i = 0; i <= length; i++)
             {
-                pp[i] = new byte[2];
-                pp[i][0] = points[length - i][0];
-                pp[i][1] = points[length - i][1];
+                copiedPoints[i] = new byte[2];
+                copiedPoints[i][0] = points[length - i][0];
+                copiedPoints[i][1] = points[length - i][1];
             }
 
-            return pp;
+            return copiedPoints;
         }
 
         return points;
@@ -2603,7 +2598,7 @@ public class EditCtrl : BMRecycler
         int x = (int)position.x ;
         int y = (int)position.y ;
 
-        List<Hexagon> outl = new List<Hexagon>();
+        List<Hexagon> result = new List<Hexagon>();
 
         // Diagonal neighbours sit in the adjacent columns at rows y and y + col. Example: x 2, y 3
         // gives rows 3 and 2 in columns 1 and 3. For odd x the rows would be 3 and 4.
@@ -2618,7 +2613,7 @@ public class EditCtrl : BMRecycler
                 {
                     if (c.transfer.IsNum(num) && c.transfer.IsHasPass(num) == false)
                     {
-                        outl.Add(c);
+                        result.Add(c);
                     }
                 }
                 else if (c.HasPass == false)
@@ -2634,27 +2629,27 @@ public class EditCtrl : BMRecycler
                             {
                                 if (c.crossStart.activeSelf == false && c.crossLine.activeSelf == false)
                                 {
-                                    outl.Add(c);
+                                    result.Add(c);
                                 }
                             }
                             else
                             {
                                 if (c.round60.activeSelf == false && c.round120.activeSelf == false && c.line.activeSelf == false)
                                 {
-                                    outl.Add(c);
+                                    result.Add(c);
                                 }
                             }
                         }
                         else
                         {
-                            outl.Add(c);
+                            result.Add(c);
                         }
                     }
                     else if (c.IsMovable(beginTransport, prevH, h))
                     {
                         if (c.hasDot == false || c.Num == num)
                         {
-                            outl.Add(c);
+                            result.Add(c);
                         }
                     }
                 }
@@ -2691,7 +2686,7 @@ public class EditCtrl : BMRecycler
                     act(hexagons[x + 1][colUp]);
         }
 
-        return outl;
+        return result;
     }
 
     /// <summary>
@@ -2773,7 +2768,7 @@ public class EditCtrl : BMRecycler
     {
         foreach (var permut in Permutation(paths))
         {
-            bool f = true;
+            bool solved = true;
             foreach (var path in permut)
             {
                 // Jobs with exactly two points are routed. Longer ones are finished paths and are
@@ -2789,7 +2784,7 @@ public class EditCtrl : BMRecycler
                 from = hexagons[points[0][0]][points[0][1]];
                 to = hexagons[points[length][0]][points[length][1]];
 
-                int num1 = from.Num;
+                int num = from.Num;
                 var found = FindPath(from, to);
                 if (found != null)
                 {
@@ -2801,7 +2796,7 @@ public class EditCtrl : BMRecycler
                     }
 
                     hexas = GetHexagons(hexas);
-                    FlowPath flow = GetFlowPath(num1);
+                    FlowPath flow = GetFlowPath(num);
                     foreach (var item in hexas)
                     {
                         flow.Add(item);
@@ -2811,12 +2806,12 @@ public class EditCtrl : BMRecycler
                 }
                 else
                 {
-                    f = false;
+                    solved = false;
                     break; 
                 }
             }
 
-            if (f)
+            if (solved)
             {
                 Debug.Log("solved");
 

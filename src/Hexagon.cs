@@ -637,8 +637,7 @@ public class Hexagon : BMRecycler, IPathNode<Hexagon>, IPriorityQueue
 
 	tk2dBaseSprite GetSprite(GameObject obj)
 	{
-		tk2dBaseSprite sprite = obj.GetComponent<tk2dBaseSprite>();
-		return sprite;
+		return obj.GetComponent<tk2dBaseSprite>();
 	}
 	
 	public void SetCrossPipeColor(int _transportIndex, int _transportColor)
@@ -769,21 +768,21 @@ public class Hexagon : BMRecycler, IPathNode<Hexagon>, IPriorityQueue
 					SetPipeColor(_transportIndex, _transportColor);					
 					// The start sprite turns 60 degrees per direction step. Example: d1 = RD(2)
 					// gives 2*-60+180 = 60 degrees.
-					takeObject.transform.localRotation = Quaternion.Euler(0, 0, (int)(v1) * -60 + 180);
+					takeObject.transform.localRotation = Quaternion.Euler(0, 0, v1 * -60 + 180);
 				}
 			}
 			else if(type == TYPE.TRANSFER)
 			{				
 				takeObject = transfer.GetStart(_transportIndex * 10 + _transportColor);
 				transfer.Render(_transportIndex, _transportColor);				
-				takeObject.transform.localRotation = Quaternion.Euler(0, 0, (int)(v1) * -60 + 180);				
+				takeObject.transform.localRotation = Quaternion.Euler(0, 0, v1 * -60 + 180);				
 			}
 			else
 			{
 				RenderReset();
 				SetPipeColor(_transportIndex, _transportColor);
 
-				takeObject.transform.localRotation = Quaternion.Euler(0, 0, (int)(v1) * -60 + 180);				
+				takeObject.transform.localRotation = Quaternion.Euler(0, 0, v1 * -60 + 180);				
 			}
 			
 			takeObject.SetActive(true);
@@ -879,7 +878,6 @@ public class Hexagon : BMRecycler, IPathNode<Hexagon>, IPriorityQueue
 		List<Hexagon> closed = new List<Hexagon>();
 		List<Hexagon> neighbours = GetNeighboursExclusiveNull();
 		
-		Hexagon prevprev = _prevPrevCur;
 		Hexagon prev = _prevCur;
 		
 		for(int i=0; i<neighbours.Count; i++)

@@ -50,12 +50,12 @@ public class Transfer : BMRecycler {
 	
 	public void Render(int _transportIndex, int _colorIndex) {
 		// Callers pass a zero-based transport index, the same key as num1 and num2.
-		int xx=_transportIndex*10+_colorIndex;
+		int num=_transportIndex*10+_colorIndex;
 		
 		tk2dSprite s, p;
 		// Any key that does not match num1 falls through to the second slot, and the same holds in
 		// GetStart and RenderReset.
-		if(xx==num1) {
+		if(num==num1) {
 			s = start1;
 			p= start1Pattern;
 		}

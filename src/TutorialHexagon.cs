@@ -43,7 +43,7 @@ public class TutorialHexagon : BMRecycler {
 	}
 	
 	public Vector2 GetLogicalPosition () {
-		return new Vector2 ((float)X, (float)Y);
+		return new Vector2 (X, Y);
 	}	
 
 	//h1Pos 에서 h2Pos 로 갔을때 h1Pos의 방향
