@@ -203,7 +203,7 @@ public class DailyPuzzlePlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBa
     // 씬이 열림
     public void OnEnterScene(object param)
     {
-        Debugger.Assert(param != null, "DailyPuzzlePlaySceneHandler.OnEnterPopup.param");
+        Debugger.Assert(param != null, "DailyPuzzlePlaySceneHandler.OnEnterScene.param");
         // The parameter is unboxed as a DateTime, and it picks the day's stage in LoadLevels and
         // the stored date in ShowPuzzleClearPopup.
         this.sysTime = (DateTime)param;

@@ -72,7 +72,7 @@ public class FacebookConnect2PopupHandler : MonoBehaviour, IPopupWnd, IHandlerBa
     /// </summary>
     private void SetText()
     {
-        string empty = string.Empty;
+        string iconName = string.Empty;
         switch (this.facebookState)
         {
             case FacebookConnectState.LOGIN_STEP1:
@@ -90,9 +90,9 @@ public class FacebookConnect2PopupHandler : MonoBehaviour, IPopupWnd, IHandlerBa
                 this.title.text = "SUCCESS";
                 this.buttonText.spriteName = "btn_ok";
                 this.btnClose.SetActive(false);
-                empty = "btn_sync_connect";
+                iconName = "btn_sync_connect";
                 this.stateIcon.gameObject.SetActive(true);
-                CommonFunc.SetItemSprite(this.stateIcon, empty);
+                CommonFunc.SetItemSprite(this.stateIcon, iconName);
                 break;
             }
             case FacebookConnectState.LOGIN_FAIL:
@@ -110,9 +110,9 @@ public class FacebookConnect2PopupHandler : MonoBehaviour, IPopupWnd, IHandlerBa
                     this.buttonText.spriteName = "btn_connect";
                 }
                 this.btnClose.SetActive(true);
-                empty = "icon_warning";
+                iconName = "icon_warning";
                 this.stateIcon.gameObject.SetActive(true);
-                CommonFunc.SetItemSprite(this.stateIcon, empty);
+                CommonFunc.SetItemSprite(this.stateIcon, iconName);
                 break;
             }
             case FacebookConnectState.LOGOUT_STEP1:
@@ -130,9 +130,9 @@ public class FacebookConnect2PopupHandler : MonoBehaviour, IPopupWnd, IHandlerBa
                 this.title.text = "DISCONNECT!";
                 this.buttonText.spriteName = "btn_ok";
                 this.btnClose.SetActive(false);
-                empty = "btn_sync_connect_fail";
+                iconName = "btn_sync_connect_fail";
                 this.stateIcon.gameObject.SetActive(true);
-                CommonFunc.SetItemSprite(this.stateIcon, empty);
+                CommonFunc.SetItemSprite(this.stateIcon, iconName);
                 break;
             }
         }

@@ -17,8 +17,8 @@ public class FailPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 
     private void Awake()
     {
-        Debugger.Assert(this.cam != null, "ClearPopupHandler.cam");
-        Debugger.Assert(this.curtain != null, "ClearPopupHandler.curtain");
+        Debugger.Assert(this.cam != null, "FailPopupHandler.cam");
+        Debugger.Assert(this.curtain != null, "FailPopupHandler.curtain");
     }
 
     public void DoDataExchange()

@@ -20,7 +20,7 @@ public class FlowPath : ICloneable<FlowPath>
 	{
 		// Packs index and colour into one key, e.g. index 2 and colour 3 give 23. It stays unique
 		// only while transportColor is 0 to 9.
-		get { return transportIndex * (10) + transportColor; }
+		get { return transportIndex * 10 + transportColor; }
 	}
 
 	/// <summary>
@@ -154,8 +154,6 @@ public class FlowPath : ICloneable<FlowPath>
 
 		int idx = tempHexagons.IndexOf(h);
 
-		int count = tempHexagons.Count;
-
 		// The transfer is reset here, before truncating, because IsComplete can only be true while
 		// both ends are still present.
 		if (IsComplete) {
@@ -184,14 +182,10 @@ public class FlowPath : ICloneable<FlowPath>
 		}
 
 		if (idx != -1) {
-            int i = -1;
-            int j = -1;
-
-            i = tempHexagons.Count - 1;
-            j = idx;
+            int i = tempHexagons.Count - 1;
             // Removes cells from the tail down to idx, inclusive. i is re-read each pass because
             // the list shrinks, and the loop stops once the cell at idx is gone.
-            while (i >= j) {
+            while (i >= idx) {
                 RemoveInternal(tempHexagons[i]);
                 i = tempHexagons.Count - 1;
 			}
