@@ -182,17 +182,17 @@ public class GetHintPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
     /// </summary>
     private void InitGameObjectAlpha(GameObject obj)
     {
-        Color white = obj.GetComponent<tk2dSprite>().color;
-        white.a = 1f;
-        obj.GetComponent<tk2dSprite>().color = white;
+        Color color = obj.GetComponent<tk2dSprite>().color;
+        color.a = 1f;
+        obj.GetComponent<tk2dSprite>().color = color;
         obj.GetComponent<Renderer>().enabled = true;
     }
 
     private void InitTk2dTextMeshAlpha(tk2dTextMesh text)
     {
-        Color white = text.color;
-        white.a = 1f;
-        text.color = white;
+        Color color = text.color;
+        color.a = 1f;
+        text.color = color;
         text.GetComponent<Renderer>().enabled = true;
     }
 

@@ -87,20 +87,20 @@ public class ImageToTexture : MonoBehaviour
 	/// The texture is assigned even when the request failed; the callback then receives false.
 	/// </summary>
 	private IEnumerator UserImage(string str, bool isId, Action<bool> completeCallback=null) {
-		WWW url=null;
+		WWW www=null;
 		// An id builds a 130 by 130 Graph API picture request; otherwise the string is used as the
 		// full URL.
-		if (isId) url = new WWW ("https://graph.facebook.com/"+str+"/picture?height=130&type=normal&width=130");
-		else url = new WWW(str);
+		if (isId) www = new WWW ("https://graph.facebook.com/"+str+"/picture?height=130&type=normal&width=130");
+		else www = new WWW(str);
 		
-		yield return url;
+		yield return www;
 		
 		bool isComplete=true;
 		
-		if(url.error != null) {
+		if(www.error != null) {
 			isComplete = false;
 		}
-		this.GetComponent<Renderer>().material.mainTexture = url.texture;
+		this.GetComponent<Renderer>().material.mainTexture = www.texture;
 		this.GetComponent<Renderer>().material.shader = Shader.Find("tk2d/BlendVertexColor");
 		
 		if(completeCallback!=null) completeCallback(isComplete);

@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Collections;
 using PriveLio;
 using Data;
-using Data;
 using Holoville.HOTween;
 
 /// <summary>

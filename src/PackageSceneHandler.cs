@@ -25,7 +25,7 @@ public class PackageSceneHandler : MonoBehaviour,
 	private bool isDailyRankingReloadAvailable;
 	private System.Collections.Generic.List<ScrollAreaYHandler> pageList = 
 		new System.Collections.Generic.List<ScrollAreaYHandler>();
-	private System.Collections.Generic.List<PackagePageMode> pageList2 =
+	private System.Collections.Generic.List<PackagePageMode> pageModes =
 		new System.Collections.Generic.List<PackagePageMode>();
 	private System.Collections.Generic.Dictionary<string, int> packageGroupInfo = new System.Collections.Generic.Dictionary<string, int>();
 	private tk2dUIItem scrollUiItem;
@@ -90,27 +90,27 @@ public class PackageSceneHandler : MonoBehaviour,
 		SetPackageTitleAndUnlockPackageTitle(pageIndex);
 		SetArrow();
 		
-		// pageList2 is indexed by the pager's page index, so it must hold one entry per custom
+		// pageModes is indexed by the pager's page index, so it must hold one entry per custom
 		// page in pager order; MakePageList has to run before any page change is handled.
-		if(pageList2[pageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.TERMINAL) {
+		if(pageModes[pageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.TERMINAL) {
 			AnimateLockIcon();
 			heyButton.gameObject.SetActive(false);
 			StopCoroutine("coAnimateHeyButtonIdle");
-		} else if(pageList2[pageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.RUSHHOUR) {
-			AnimateLockIcon();
-			heyButton.gameObject.SetActive(false);
-			StopCoroutine("coAnimateHeyButtonIdle");
-		}
-		else if(pageList2[pageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.REWARD) {
+		} else if(pageModes[pageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.RUSHHOUR) {
 			AnimateLockIcon();
 			heyButton.gameObject.SetActive(false);
 			StopCoroutine("coAnimateHeyButtonIdle");
 		}
-		else if(pageList2[pageIndex].mode == PackagePageMode.PACKAGE_PAGE_MODE.DAILY_PUZZLE) {
+		else if(pageModes[pageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.REWARD) {
+			AnimateLockIcon();
+			heyButton.gameObject.SetActive(false);
+			StopCoroutine("coAnimateHeyButtonIdle");
+		}
+		else if(pageModes[pageIndex].mode == PackagePageMode.PACKAGE_PAGE_MODE.DAILY_PUZZLE) {
 			if(!DataContainer<Data.Root>.Data.gameData.record.lockedDailyPuzzle) {
 
 				if(!DataContainer<Data.Root>.Data.gameData.record.showUnlockDailyPuzzleAnimation) {
-					pageList2[pageIndex].dailyPuzzlePage.ShowUnlockAnimation();
+					pageModes[pageIndex].dailyPuzzlePage.ShowUnlockAnimation();
 				} else {
 
 					if(IsDailyRankingReloadAvailable) {
@@ -119,11 +119,11 @@ public class PackageSceneHandler : MonoBehaviour,
 						// next reload waits another full interval.
 						dailyRankingLoaded = true;
 						elapsedTime = 0f;
-						pageList2[pageIndex].dailyPuzzlePage.SetData();
+						pageModes[pageIndex].dailyPuzzlePage.SetData();
 					} else {
 						// The interval has not passed, so the page keeps its data and only starts
 						// its timer.
-						pageList2[pageIndex].dailyPuzzlePage.StartTimer();
+						pageModes[pageIndex].dailyPuzzlePage.StartTimer();
 					}
 				}
 
@@ -143,7 +143,7 @@ public class PackageSceneHandler : MonoBehaviour,
 			// Leaving the daily puzzle page drops the last daily record kept on the data root.
 			DataContainer<Data.Root>.Data.lastRecordFromDailyPuzzle = string.Empty;
 
-			pageList2[0].dailyPuzzlePage.StopBubbleAnimation();
+			pageModes[0].dailyPuzzlePage.StopBubbleAnimation();
 			// The unlock animation has not been shown yet, so the screen goes back to the daily
 			// page to play it. The block object stops input until GoToDailyPuzzlePage clears it.
 			if(!DataContainer<Data.Root>.Data.gameData.record.lockedDailyPuzzle && !DataContainer<Data.Root>.Data.gameData.record.showUnlockDailyPuzzleAnimation) {
@@ -163,8 +163,8 @@ public class PackageSceneHandler : MonoBehaviour,
 		PriveLio.Diagnostics.Debugger.Assert(pageIndex >= 0, "PackageSceneHandler.OnUpdatePage.pageIndex < 0");
 		
 		tk2dUIScrollableArea scrollArea;
-		if(pageList2[pageIndex].mode == PackagePageMode.PACKAGE_PAGE_MODE.DAILY_PUZZLE) {
-            scrollArea = pageList2[pageIndex].dailyPuzzlePage.scrollArea;
+		if(pageModes[pageIndex].mode == PackagePageMode.PACKAGE_PAGE_MODE.DAILY_PUZZLE) {
+            scrollArea = pageModes[pageIndex].dailyPuzzlePage.scrollArea;
         } else {
 			// Page 0 is the daily puzzle page and has no entry in pageList, so every other page
 			// index is one ahead of its ScrollAreaYHandler. Page 3 maps to pageList[2].
@@ -211,7 +211,7 @@ public class PackageSceneHandler : MonoBehaviour,
 
 		SetArrow();
 		SetPackageGroupInfo();
-		// This must run before the lookups into pageList2 below, since on the first visit the list
+		// This must run before the lookups into pageModes below, since on the first visit the list
 		// is empty until this call.
 		MakePageList();
 		SetPackageTitleAndUnlockPackageTitle(pager.PageIndex);
@@ -234,13 +234,13 @@ public class PackageSceneHandler : MonoBehaviour,
 				block.SetActive(true);
 				StartCoroutine("GoToDailyPuzzlePage", 0.8f);
 			});
-		} else if(pageList2[pager.PageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.TERMINAL) {
+		} else if(pageModes[pager.PageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.TERMINAL) {
 			AnimateLockIcon();
-		} else if(pageList2[pager.PageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.RUSHHOUR) {
+		} else if(pageModes[pager.PageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.RUSHHOUR) {
 			AnimateLockIcon();
-		} else if(pageList2[pager.PageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.REWARD) {
+		} else if(pageModes[pager.PageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.REWARD) {
 			AnimateLockIcon();
-		} else if(pageList2[pager.PageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.CLASSIC) {
+		} else if(pageModes[pager.PageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.CLASSIC) {
 			if(!DataContainer<Data.Root>.Data.gameData.record.lockedDailyPuzzle && PlayerPrefs.GetInt("DAILY_PUZZLE_REWARD", 0) != 1) {
 				heyButton.gameObject.SetActive(true);
 				StartCoroutine("coAnimateHeyButtonIdle");
@@ -307,17 +307,17 @@ public class PackageSceneHandler : MonoBehaviour,
 					yHandler.SetData(DataContainer<Data.Root>.Data.packageTables, GetGroupNameByPageIndex(i));
 					pageList.Add(yHandler);
 				}
-				pageList2.Add(pageMode);
+				pageModes.Add(pageMode);
 			}
 		} else {
 			for(int i = 0; i < arrayLength; i++) {
 				PackagePageMode pageMode = scrollAreaXAxis.GetComponent<tk2dUIScrollPage>().customPages[i].GetComponent<PackagePageMode>();
 				if(pageMode.mode == PackagePageMode.PACKAGE_PAGE_MODE.DAILY_PUZZLE) {
 					if(!dailyRankingLoaded) {
-						if(pageList2.Count > 0) {
+						if(pageModes.Count > 0) {
 							// On later visits the daily page data is only reloaded here when the
 							// pager is on that page and the ranking has not been loaded yet.
-							if(pageList2[pager.PageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.DAILYPUZZLE) {
+							if(pageModes[pager.PageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.DAILYPUZZLE) {
 								pageMode.dailyPuzzlePage.SetData();
 								dailyRankingLoaded = true;
 							}
@@ -400,7 +400,7 @@ public class PackageSceneHandler : MonoBehaviour,
 	private void SetPackageTitleAndUnlockPackageTitle(int index) {
         
         PriveLio.Diagnostics.Debugger.Assert(index >= 0, "PackageSceneHandler.SetPackageTitleAndUnlockPackageTitle.index < 0");
-        packageGroupName.spriteName = GetTitleSpriteName(pageList2[index].name);
+        packageGroupName.spriteName = GetTitleSpriteName(pageModes[index].name);
 	}
 
     private string GetTitleSpriteName(PackagePageMode.PACKAGE_PAGE_NAME groupName)
@@ -469,9 +469,8 @@ public class PackageSceneHandler : MonoBehaviour,
 	}
 
 	private void Refresh() {
-		// Enum value 0 is the daily puzzle page. That page is left as it is, without a rebuild or
-		// star count update.
-		if(pageList2[pager.PageIndex].name == 0) return; // daily puzzle
+		// The daily puzzle page is left as it is, without a rebuild or star count update.
+		if(pageModes[pager.PageIndex].name == PackagePageMode.PACKAGE_PAGE_NAME.DAILYPUZZLE) return;
 		MakePageList();
 		AnimateLockIcon();
 		currentTotalStarCount.text = DataContainer<Data.Root>.Data.GetTotalStarCount().ToString();
@@ -511,16 +510,16 @@ public class PackageSceneHandler : MonoBehaviour,
 				DataContainer<Data.Root>.Data.gameData.SaveContext();
 
 				if(!DataContainer<Data.Root>.Data.gameData.record.showUnlockDailyPuzzleAnimation) {
-					pageList2[pager.PageIndex].dailyPuzzlePage.ShowUnlockAnimation();
+					pageModes[pager.PageIndex].dailyPuzzlePage.ShowUnlockAnimation();
 				} else {
 
 					if(IsDailyRankingReloadAvailable) {
 						Debug.Log("IsDailyRankingReloadAvailable!!");
 						dailyRankingLoaded = true;
 						elapsedTime = 0f;
-						pageList2[pager.PageIndex].dailyPuzzlePage.SetData();
+						pageModes[pager.PageIndex].dailyPuzzlePage.SetData();
 					} else {
-						pageList2[pager.PageIndex].dailyPuzzlePage.StartTimer();
+						pageModes[pager.PageIndex].dailyPuzzlePage.StartTimer();
 					}
 				}
 			} else {
@@ -553,13 +552,13 @@ public class PackageSceneHandler : MonoBehaviour,
 	}
 
 	private void OnClickDailyPuzzle() {
-		System.DateTime yesterday = DateTime.Today;
+		System.DateTime today = DateTime.Today;
 		// The daily page's server date is used when it has been set. If it is still MinValue, the
 		// local date is used instead.
-		if(pageList2[pager.PageIndex].dailyPuzzlePage.serverDate != System.DateTime.MinValue) {
-			yesterday = pageList2[pager.PageIndex].dailyPuzzlePage.serverDate;
+		if(pageModes[pager.PageIndex].dailyPuzzlePage.serverDate != System.DateTime.MinValue) {
+			today = pageModes[pager.PageIndex].dailyPuzzlePage.serverDate;
 		}
-		Scene.ChangeTo("DailyPuzzlePlayScene", yesterday);
+		Scene.ChangeTo("DailyPuzzlePlayScene", today);
 	}
 
 	private IEnumerator GoToDailyPuzzlePage(float initDelay)

@@ -463,11 +463,10 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 
 			if( mode != MODE.EDITOR )
 			{
-				int level = levelNumber;
 				tk2dSprite icon = next.transform.Find ( "Icon" ).GetComponent<tk2dSprite> ( );
 
 				// Checks the lock on the next level, as noted above.
-				if( levels[ level ].record.locked )
+				if( levels[ levelNumber ].record.locked )
 				{
 					Color color = icon.color;
 					color.a = 0.2f;
@@ -798,14 +797,14 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 	
 	void SetHintText( )
 	{
-		int exp = CommonFunc.GetHintDigit( );
-		if( exp <= 2 )
+		int digits = CommonFunc.GetHintDigit( );
+		if( digits <= 2 )
 			hintText.scale = new Vector3( 0.6f, 0.6f, 0.6f );
 		else
 		{
 			// Font scale drops 0.1 for each hint digit past two and never goes below 0.3. Example:
 			// 4 digits gives 0.4.
-			float targetFontScale = 0.6f - ( exp - 2 ) * 0.1f;
+			float targetFontScale = 0.6f - ( digits - 2 ) * 0.1f;
 			if( targetFontScale < 0.3f ) targetFontScale = 0.3f;
 			hintText.scale = Vector3.one * targetFontScale;
 		}
@@ -955,7 +954,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		{
 			board.progress.gameObject.SetActive( true );
 			// Timer length equals the number of active cells.
-			int timerCount = ( int )( CommonFunc.GetActiveCellCount( Data.Root.Data.currentLevel ) * 1f );
+			int timerCount = CommonFunc.GetActiveCellCount( Data.Root.Data.currentLevel );
 			board.progress.Init ( timerCount );
 		}
 		else
@@ -1243,9 +1242,9 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		float boardWidth = ( 1 + ( board.Width - 1 ) * 0.75f );
 		float boardHeight = ( ( board.Height * ConstData.HEXAGON_HEIGHT ) + ( board.Width + 1 ) % 2 * ConstData.HEXAGON_HEIGHT * 0.5f );
 
-		float margineOfTrayHeight = CommonFunc.GetBannerHeightInWorld ( gameObject );
+		float bannerHeight = CommonFunc.GetBannerHeightInWorld ( gameObject );
 	
-		float ratio = CommonFunc.GetBoardRatio ( boardWidth, boardHeight, margineOfTrayHeight );
+		float ratio = CommonFunc.GetBoardRatio ( boardWidth, boardHeight, bannerHeight );
 		boardRoot.localScale = Vector3.one * ratio;
 
 		// Offsets the root so the board is centred on formRoot. The half cell is added back
@@ -1269,9 +1268,9 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		float boardWidth = ( ( board.Height * ConstData.HEXAGON_HEIGHT ) + ( board.Width + 1 ) % 2 * ConstData.HEXAGON_HEIGHT * 0.5f );
 		float boardHeight = ( 1 + ( board.Width - 1 ) * 0.75f );
 		
-		float margineOfTrayHeight = CommonFunc.GetBannerHeightInWorld ( gameObject );
+		float bannerHeight = CommonFunc.GetBannerHeightInWorld ( gameObject );
 
-		float ratio = CommonFunc.GetBoardRatio ( boardWidth, boardHeight, margineOfTrayHeight );
+		float ratio = CommonFunc.GetBoardRatio ( boardWidth, boardHeight, bannerHeight );
 		boardRoot.localScale = Vector3.one * ratio;
 
 		Vector3 boardPos = Vector3.zero;
@@ -1327,11 +1326,11 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 			// Eases the displayed fill toward currentFillrate by a tenth of the gap each frame,
 			// stepping at least 1. Example: shown 40, target 75 gives a step of 3 (3.5 truncated);
 			// shown 74, target 75 gives 0.1, raised to a step of 1.
-			float target = ( currentFillrate - txCurrentFillrate.Value ) * 0.1f;
-			if( Mathf.Abs( target ) < 1 )
-				target = Mathf.Sign( target );
+			float diff = ( currentFillrate - txCurrentFillrate.Value ) * 0.1f;
+			if( Mathf.Abs( diff ) < 1 )
+				diff = Mathf.Sign( diff );
 
-			txCurrentFillrate.Value += ( int )target;
+			txCurrentFillrate.Value += ( int )diff;
 		}
 	}
 	

@@ -2,7 +2,6 @@ using PriveLio.Diagnostics;
 using UnityEngine;
 
 using Data;
-using Data;
 using PriveLio;
 using PriveLio.Store;
 

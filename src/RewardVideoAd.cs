@@ -36,10 +36,9 @@ public static class RewardVideoAd
 	
 	static public void SetRewardCount()
 	{
-		string key = "REWARD_COUNT";
-		int rewardCount = PlayerPrefs.GetInt(key,0);
+		int rewardCount = PlayerPrefs.GetInt(rewardCountKey,0);
 		rewardCount++;
-		PlayerPrefs.SetInt(key,rewardCount);
+		PlayerPrefs.SetInt(rewardCountKey,rewardCount);
 		PlayerPrefs.Save();
 	}
 	

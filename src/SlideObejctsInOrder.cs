@@ -34,7 +34,7 @@ public class SlideObejctsInOrder : MonoBehaviour {
 			tk2dUIItem uiItem = objects[i].GetComponent<tk2dUIItem>();
 			
 			if (uiItem != null) {
-				seq.Insert(ANIMATION_GAP * i, AnimateButotnIdle(uiItem.transform));
+				seq.Insert(ANIMATION_GAP * i, AnimateButtonIdle(uiItem.transform));
 			} else {
 				Vector3 position = objects[i].localPosition;
 				position.y -= animationDistance;
@@ -76,7 +76,7 @@ public class SlideObejctsInOrder : MonoBehaviour {
 		// UI items are only faded and never moved, so index 0 does not lower them.
 		tk2dUIItem uiItem = objects[idx].GetComponent<tk2dUIItem>();
 		if(uiItem!=null) {
-			seq.Insert(0, AnimateButotnIdle(uiItem.transform));
+			seq.Insert(0, AnimateButtonIdle(uiItem.transform));
 			seq.Play();
 			return seq;
 		}
@@ -105,7 +105,7 @@ public class SlideObejctsInOrder : MonoBehaviour {
 		}
 	}
 	
-	private Sequence AnimateButotnIdle(Transform t) {
+	private Sequence AnimateButtonIdle(Transform t) {
 		return t.gameObject.FadeInRecursively(0.5f, 1.0f);
 	}
 }

@@ -262,9 +262,9 @@ public class TutorialHandler : MonoBehaviour {
     /// Raises the click next event.
     /// </summary>
     private void OnClickNext() {		
-		bool isSTG = IsShowGuide();
+		bool isShowGuide = IsShowGuide();
 		//Next step.
-		if (isSTG){
+		if (isShowGuide){
 			return;
 		}
 		

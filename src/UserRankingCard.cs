@@ -51,10 +51,10 @@ public class UserRankingCard : BMRecycler {
 		// On the player's own row while synced and logged in, the stored Facebook name is shown
 		// instead of the server name.
 		if(playerId == Profile.ADID  && DataContainer.Data.gameData.record.isProgressSync && FB.IsLoggedIn) 
-		{string myFId = PlayerPrefs.GetString("MyFacebookName", string.Empty);
-			if(myFId != string.Empty && playerName != myFId)
+		{string myName = PlayerPrefs.GetString("MyFacebookName", string.Empty);
+			if(myName != string.Empty && playerName != myName)
 			{
-				playerName = myFId;
+				playerName = myName;
 			}
 		}
 		// Names longer than 10 characters are cut to 10 and get "..." added.
@@ -88,9 +88,9 @@ public class UserRankingCard : BMRecycler {
 		
 		// Points hold hundredths of a second; example: 12345 gives 123 s and 45, shown as
 		// 02:03:45.
-		int per = recordTime/100;
+		int timeInSec = recordTime/100;
 		int sec = recordTime%100;
-		time.text = string.Format("{0:D2}:{1:D2}:{2:D2}", (per/60)%60, per%60, sec);
+		time.text = string.Format("{0:D2}:{1:D2}:{2:D2}", (timeInSec/60)%60, timeInSec%60, sec);
 		
 		
 		//If the User is within top3, set ranking icon.
@@ -130,9 +130,9 @@ public class UserRankingCard : BMRecycler {
 		}
 
 		int recordTime = System.Convert.ToInt32(data.points);
-		int per = recordTime/100;
+		int timeInSec = recordTime/100;
 		int sec = recordTime%100;
-		time.text = string.Format("{0:D2}:{1:D2}:{2:D2}", (per/60)%60, per%60, sec);
+		time.text = string.Format("{0:D2}:{1:D2}:{2:D2}", (timeInSec/60)%60, timeInSec%60, sec);
 
 		if(DataContainer.Data.gameData.record.isProgressSync && FB.IsLoggedIn){
 			
