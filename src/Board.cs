@@ -545,16 +545,16 @@ public class Board : BMRecycler
 		{
 			byte [][] points = paths[i].points; 
 			int lastIndex = paths[i].points.Length - 1;
-			int level; int color;
+			int transport; int color;
 			if(dots == null || dots.Length <= i)
 			{
 				Data.Dot d = CommonFunc.GetDot(i);
-				level = d.t;
+				transport = d.t;
 				color = d.c;
 			}
 			else
 			{
-				level = dots[i].t;
+				transport = dots[i].t;
 				color = dots[i].c;
 			}
 			int x1 = points[0][0];
@@ -562,7 +562,7 @@ public class Board : BMRecycler
 			int x2 = points[lastIndex][0];
 			int y2 = points[lastIndex][1];
 			FlowPath newPath = new FlowPath(); 
-			newPath.Create(hexagons[x1][y1], hexagons[x2][y2], level, color, false);
+			newPath.Create(hexagons[x1][y1], hexagons[x2][y2], transport, color, false);
 			flowPaths.Add(newPath);
 		}
 	}
