@@ -823,7 +823,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		
 		// Throttles the hint bounce to once per 30 seconds of board.StateElpSec. The time stamp
 		// moves only when the bounce fires, so the next one is 30 seconds later.
-		if( board.StateElpSec - hintAnimationTimeStamp < 30 ) return; hintAnimationTimeStamp = board.StateElpSec;
+		if( board.StateElpSec - hintAnimationTimeStamp < ConstData.HINT_ANIMATION_TIME ) return; hintAnimationTimeStamp = board.StateElpSec;
 
 		if( hintAnimationTweener != null )
 		{
@@ -853,7 +853,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		
 		// Same 30 second throttle as the hint bounce, kept on its own time stamp. OnClickHint sets
 		// both stamps, which delays both effects.
-		if( board.StateElpSec - spotAnimationTimeStamp < 30 ) return; spotAnimationTimeStamp = board.StateElpSec;
+		if( board.StateElpSec - spotAnimationTimeStamp < ConstData.DOT_ANIMATION_TIME ) return; spotAnimationTimeStamp = board.StateElpSec;
 
 		board.SpreadSpot( true );
 	}
