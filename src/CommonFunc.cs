@@ -137,7 +137,7 @@ public static class CommonFunc
         int tmpCount = 0;
         int maxColor = 0;
         int colorIndex = 0;
-        for (int i = 1; i < 7; i++)
+        for (int i = 1; i < (int)Hexagon.TRANSPORT.LENGTH; i++)
         {
             maxColor = CommonFunc.GetMaxColor((Hexagon.TRANSPORT)i);
             tmpCount += maxColor;
