@@ -1832,7 +1832,7 @@ public class Board : BMRecycler
 
 		for(int i=0; i<pathDeActive.points.Length; i++)
 		{
-			if(x == (int)pathDeActive.points[i][0] && y == (int)pathDeActive.points[i][1])
+			if(x == pathDeActive.points[i][0] && y == pathDeActive.points[i][1])
 			{
 				return true;
 			}
@@ -1850,7 +1850,7 @@ public class Board : BMRecycler
 
 		for(int i=0; i<pathBlock.points.Length; i++)
 		{
-			if(x == (int)pathBlock.points[i][0] && y == (int)pathBlock.points[i][1])
+			if(x == pathBlock.points[i][0] && y == pathBlock.points[i][1])
 			{
 				return true;
 			}

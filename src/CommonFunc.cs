@@ -428,7 +428,7 @@ public static class CommonFunc
         int userMoveCount = lv.paths.Length;
         if (userMoveCount >= bestMove)
             retCount = 3;
-        else if ((int)Mathf.Round((float)userMoveCount * 1.3f) >= bestMove)
+        else if ((int)Mathf.Round(userMoveCount * 1.3f) >= bestMove)
             retCount = 2;
         else
             retCount = 1;

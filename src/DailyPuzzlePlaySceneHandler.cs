@@ -659,7 +659,7 @@ public class DailyPuzzlePlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBa
         // zero when the hexagon count is zero. For example, 7 of 20 filled gives 35.
         if (filledhex > 0)
         {
-            float filledPer = (float)filledhex / (float)totalhex * 100.0f;
+            float filledPer = (float)filledhex / totalhex * 100.0f;
             currentFillrate = (int)filledPer;
         }
         else

@@ -748,7 +748,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 
 		if( filledHexagon > 0 )
 		{
-			float fillrate = ( ( float )filledHexagon / ( float )totalHexagonCount ) * 100;
+			float fillrate = ( ( float )filledHexagon / totalHexagonCount ) * 100;
 			currentFillrate = (int)fillrate;
 		}
 		else
