@@ -14,7 +14,7 @@ namespace PathFind {
 			var closed = new HashSet<Node>();
 			var queue = new PriorityQueue<float, Path<Node>>();
 
-			Node prevNode=start;
+			Node prevNode;
 
 			queue.Enqueue(0, new Path<Node>(start));
 
